@@ -1,0 +1,7 @@
+namespace NorbeRo
+{
+    public abstract class CAppLoggerBase
+    {
+        public abstract void WriteToAppLogger(string message, TextColour colour);
+    }
+}
