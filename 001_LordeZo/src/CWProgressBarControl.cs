@@ -24,10 +24,10 @@ namespace LordeZo
         protected override void OnPaint(PaintEventArgs e)
         {
             // ClipRectangle can be just the invalidated part of the control, so the bar is laid
-            // out inside that area and not over the full control.
-            Rectangle rect = e.ClipRectangle;
-            CWData.Colour colH = CWData.Colour.ColorToColour(this.m_foreColor);
-            CWData.Colour colL = CWData.Colour.ColorToColour(this.m_backColor);
+            // out over the whole client area and the paint is clipped to that part.
+            Rectangle rect = this.ClientRectangle;
+            Colour colH = Colour.ColorToColour(this.m_foreColor);
+            Colour colL = Colour.ColorToColour(this.m_backColor);
             CWProgressBar.DrawAprogressBar(e.Graphics, rect, this.Value, colH, colL, false);
         }
     }

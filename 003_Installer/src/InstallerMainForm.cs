@@ -356,12 +356,12 @@ namespace Installer
 				// The icon and the launcher named here must be among the files copied into the
 				// install folder.
 				UninstallFuncs.CreateUninstaller(
-					uninstallIcon_pathname: m_sChosenInstallPath + @"\quickAccentIcon.ico",
-					version: "1.0.0.9",
-					companyName: "Sample Software Ltd",
-					uninstallLauncher_fullPathname: m_sChosenInstallPath + @"\UninstallLauncher.exe",
-					helpLink: "https://typeaccent.example",
-					appNameShownSettingsApp: "TypeAccent"
+					pathToICONfile: m_sChosenInstallPath + @"\quickAccentIcon.ico",
+					displayVersion: "1.0.0.9",
+					publisher: "Sample Software Ltd",
+					uninstallerPathAndFile: m_sChosenInstallPath + @"\UninstallLauncher.exe",
+					aboutInfoURL: "https://typeaccent.example",
+					regKeyName: "TypeAccent"
 				);
 			}
 			catch{}
@@ -392,7 +392,7 @@ namespace Installer
 
 			// copy all
 			//
-			FileIO.CopyAllFilesInDirToDir( Directory.GetCurrentDirectory(), m_sChosenInstallPath, bCopyDateModified_too: false );
+			FileIO.CopyAllFilesInDirToDir( Directory.GetCurrentDirectory(), m_sChosenInstallPath, filesOnly: false );
 		}
 
 
