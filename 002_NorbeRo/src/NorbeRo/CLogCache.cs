@@ -3,8 +3,6 @@ using System.Linq;
 
 using System.Threading;    // for Thread class.
 
-using ColouredConsoleLibrary;  // for logging to actual coloured text file.
-
 namespace NorbeRo
 {
     public class CLogCache

@@ -5,7 +5,7 @@ namespace NorbeRo
     public class CRtfLogger : CLoggingBase
     {
         bool m_bEnableFileCache = true;
-        RtfCachedLogging m_RtfCachedLogging = null;
+        CLogCache m_RtfCachedLogging = null;
         RtfLogging m_RtfLogging = null;
         bool m_bGivenLogErrorOnce = false;
 
@@ -49,7 +49,7 @@ namespace NorbeRo
 
             if(bUseLogCaching)
             {
-                m_RtfCachedLogging = new RtfCachedLogging();
+                m_RtfCachedLogging = new CLogCache("CRtfLogger");
             }
             else
             {
@@ -74,7 +74,7 @@ namespace NorbeRo
         {
             if(m_RtfCachedLogging != null)
             {
-                m_RtfCachedLogging.TerminateLogCachingWorkerThread();
+                m_RtfCachedLogging.TerminateLogCacheWorkerThread();
             }
         }
 

@@ -52,7 +52,7 @@ namespace NorbeRo
     /// </summary>
     public static System.Random m_rand = new System.Random(m_seed);
 
-    public enum PLATFORM_TYPE { notset, android, ios, uwp, winforms };
+    public enum PLATFORM_TYPE { notset, android, ios, uwp, winforms, CE };
     public static PLATFORM_TYPE m_platformType = PLATFORM_TYPE.notset;
 
     public const bool USE_OPENGL = false;  // don't use OpenGL
