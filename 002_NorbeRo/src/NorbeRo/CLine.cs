@@ -233,7 +233,7 @@ namespace NorbeRo
                 }
                 perpLine.m_dM = -m_dM;
                 perpLine.m_bVertical = false;
-                perpLine.m_dC = point.x - (point.y * perpLine.m_dM);
+                perpLine.m_dC = point.y - (point.x * perpLine.m_dM);
                 perpLine.CalculateAndStoreNormalizedVec();
 
                 perpLine.m_start = point - (perpLine.m_normalizedVec * 100.0);
@@ -248,7 +248,7 @@ namespace NorbeRo
                 }
                 perpLine.m_dM = -m_dM;
                 perpLine.m_bVertical = true;
-                perpLine.m_dC = point.y - (point.x * perpLine.m_dM);
+                perpLine.m_dC = point.x - (point.y * perpLine.m_dM);
 
                 perpLine.CalculateAndStoreNormalizedVec();
 
@@ -510,10 +510,9 @@ namespace NorbeRo
                 return false;
             }
 
-            // Setting M1*x + C1 = M2*x + C2 gives x = (C2 - C1)/(M1 - M2). Here the code divides
-            // (C2 - C1) by (M2 - M1), so x comes out with the opposite sign.
+            // Setting M1*x + C1 = M2*x + C2 gives x = (C2 - C1)/(M1 - M2).
             double c = horizLine2.m_dC - horizLine1.m_dC;
-            double m = horizLine2.m_dM - horizLine1.m_dM;
+            double m = horizLine1.m_dM - horizLine2.m_dM;
 
             if(m == 0.0)
             {
@@ -535,7 +534,7 @@ namespace NorbeRo
             }
 
             double c = horizLine2.m_dC - horizLine1.m_dC;
-            double m = horizLine2.m_dM - horizLine1.m_dM;
+            double m = horizLine1.m_dM - horizLine2.m_dM;
 
             if(m == 0.0)
             {
@@ -653,13 +652,12 @@ namespace NorbeRo
         {
             CLine line = new CLine(M,C);
             line.SetLineType_fromYequMXplusCline();
+            CLine vertForm = new CLine(1.0 / M, -C / M);    // the same line as x = M*y + C
 
             if(line.m_bVertical)
             {
-                // The vertical branch uses GetX_atYposOnVertLine with a y = Mx + C slope, which
-                // treats M as dx/dy.
-                line.m_start = new POS2D(line.GetX_atYposOnVertLine(rect.top),rect.top);
-                line.m_end   = new POS2D(line.GetX_atYposOnVertLine(rect.bottom),rect.bottom);
+                line.m_start = new POS2D(vertForm.GetX_atYposOnVertLine(rect.top),rect.top);
+                line.m_end   = new POS2D(vertForm.GetX_atYposOnVertLine(rect.bottom),rect.bottom);
                 MovePointInto_X_range(ref line.m_start, line, rect.left, rect.right);
                 MovePointInto_X_range(ref line.m_end  , line, rect.left, rect.right);
             }
@@ -667,8 +665,8 @@ namespace NorbeRo
             {
                 line.m_start = new POS2D(rect.left , line.GetY_atXposOnHorizLine(rect.left));
                 line.m_end   = new POS2D(rect.right, line.GetY_atXposOnHorizLine(rect.right));
-                MovePointInto_Y_range(ref line.m_start, line, rect.top,   rect.bottom);
-                MovePointInto_Y_range(ref line.m_end  , line, rect.top,   rect.bottom);
+                MovePointInto_Y_range(ref line.m_start, vertForm, rect.top,   rect.bottom);
+                MovePointInto_Y_range(ref line.m_end  , vertForm, rect.top,   rect.bottom);
             }
 
             minPoint = new POS2D(line.m_start.x, line.m_start.y);
