@@ -37,13 +37,13 @@ namespace NorbeRo
 
     public string Get_FTP_URL_combinedPathAndFileName(string fileName)
     {
-      return m_FTP_URL + m_uploadFolder + "//" + fileName;
+      return m_FTP_URL + m_uploadFolder + "/" + fileName;
     }
 
 
     public string Get_websiteHttp_URL_combinedPathAndFileName(string fileName)
     {
-      return m_websiteURL + m_uploadFolder + "//" + fileName;
+      return m_websiteURL + m_uploadFolder + "/" + fileName;
     }
   }
 }
