@@ -74,6 +74,7 @@ namespace NorbeRo
 					else if( theList.Count == 1 )
 					{
 						downloadInfo = theList[0];
+						StringFuncs.ConvertRelativeWebURL_toFixedURL_ifIsntAlready( ref downloadInfo.m_downloadURL, rootWebURL );
 						return true;
 					}
 				
@@ -91,7 +92,6 @@ namespace NorbeRo
 					}
 					try
 					{
-						// The URL is made absolute only on this path, not for a single-entry list.
 						downloadInfo = GetFileDownloadInfo_withHighestVersionNum( theList );
 						StringFuncs.ConvertRelativeWebURL_toFixedURL_ifIsntAlready( ref downloadInfo.m_downloadURL, rootWebURL );
 						return true;
@@ -147,7 +147,7 @@ namespace NorbeRo
 				int firstNeighboringIndex = startPositions[i];
 
 				//go backwards til we find a quote start, cause the start pos isnt reliable
-				int revWebFilenameStartPos = firstNeighboringIndex - 1;
+				int revWebFilenameStartPos = firstNeighboringIndex;
 				bool bReachedQuote = false;
 				// Stops with allText[revWebFilenameStartPos - 1] being a quote, so the substring
 				// starts just after it. With no quote before the match, the index goes negative

@@ -47,8 +47,8 @@ namespace NorbeRo
 
         public QuickPtrList(QuickPtrList src)
         {
-            m_nodeList = new CPtrList<SortElement>(src.m_nodeList);
-            m_sortedList = new List<SortedNode>(src.m_sortedList);
+            for (int i = 0; i < src.m_sortedList.Count; i++)
+                AddToList(src.m_sortedList[i].pNode.Value);    // own nodes, so the copy can remove
             count = src.count;
             m_bListChanged = src.m_bListChanged;
             m_bListMaybeChanged = src.m_bListMaybeChanged;

@@ -316,8 +316,8 @@ namespace NorbeRo
 
 
     /// <summary>
-    /// fileTypesStr is a comma list of extensions without dots. The "" overload therefore lists
-    /// only files with no extension. Any exception at this level returns null and drops what was
+    /// fileTypesStr is a comma list of extensions without dots; "" (the one-argument overload)
+    /// lists every file. Any exception at this level returns null and drops what was
     /// found so far.
     /// </summary>
     public static List<FILEINFO> GetTreeFILEINFOs(string currDir, string fileTypesStr)
@@ -331,7 +331,7 @@ namespace NorbeRo
         DirectoryInfo rootFolder = new DirectoryInfo(currDir);
         foreach (FileInfo fileInfo in rootFolder.GetFiles())
         {
-          if (DoesFileExtensionMatch_fileExtensionsList(fileInfo.Name, fileTypesStr) == true)
+          if (fileTypesStr == "" || DoesFileExtensionMatch_fileExtensionsList(fileInfo.Name, fileTypesStr) == true)
           {
             FILEINFO temp = new FILEINFO();
             temp.m_fileName = fileInfo.Name;

@@ -204,6 +204,7 @@ namespace NorbeRo
             if( bTimeToDeleteOldData ) {
                 lock( m_allVarHistory ) {   // lock because otherwise an snmp thread reads in varHist while the UI thread deletes it
                     for( int i = 0; i<m_allVarHistory.Count; i++ ) {
+                        m_allVarHistory[i].DeleteOldStoredData( longestGraphTimespan );
                     }
                 }
             }

@@ -46,10 +46,8 @@ namespace NorbeRo
                 MemoryStream memoryStream = new MemoryStream();
                 XmlSerializer serializer = new XmlSerializer( objectType );
                 serializer.Serialize( memoryStream, objectToSerialize );
-                // Decoding with ASCII turns any non-ASCII characters into '?'. It also keeps the
-                // UTF-8 byte-order mark bytes as '?'. On failure the out string holds the
-                // exception text instead of XML.
-                ASCIIEncoding encoding = new ASCIIEncoding();
+                // On failure the out string holds the exception text instead of XML.
+                UTF8Encoding encoding = new UTF8Encoding();
                 deserializedStr = encoding.GetString( memoryStream.ToArray() );
                 return true;
             }
