@@ -652,7 +652,7 @@ namespace NorbeRo
         {
             CLine line = new CLine(M,C);
             line.SetLineType_fromYequMXplusCline();
-            CLine vertForm = new CLine(1.0 / M, -C / M);    // the same line as x = M*y + C
+            CLine vertForm = new CLine(1.0 / M, -C / M);    // the same line held as x = (1/M)*y - C/M
 
             if(line.m_bVertical)
             {
