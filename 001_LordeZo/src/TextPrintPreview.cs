@@ -6,7 +6,7 @@ using System.Drawing;
 
 using System.IO;		// for FileStream
 
-using NorbeRo;  // FileIO - GetPathAndFileFromFullPath
+using NorbeRo;  // FileIO - GetSeperateFileAndPathFromFullPath
 
 
 
@@ -92,10 +92,10 @@ namespace LordeZo
 		// ==============
 		public void ReadAndPrintDocument(string pathAndFile)
 		{
-			// split it into docName and docPath
+			// split it into docName and docPath, at the last / or \
 			string docPath = "";
 			string docName = "";
-			FileIO.GetPathAndFileFromFullPath(pathAndFile, ref docPath, ref docName);
+			FileIO.GetSeperateFileAndPathFromFullPath(pathAndFile, ref docPath, ref docName);
 		
 
 			ReadDocument(docName, docPath);
