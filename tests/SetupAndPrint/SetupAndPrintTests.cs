@@ -248,8 +248,8 @@ namespace Tests.SetupAndPrint
 				int pages = 0;
 				Modal(() => preview.ReadAndPrintDocument(file), form =>
 				{
-					PrintPreviewDialog dialog = (PrintPreviewDialog)form;
-					PreviewPageInfo[] infos = Field<PreviewPageInfo[]>(Field<PrintPreviewControl>(dialog, "print_preview"), "page_infos");
+					PrintPreviewDialog dialog = form as PrintPreviewDialog;
+					PreviewPageInfo[] infos = dialog == null ? null : Field<PreviewPageInfo[]>(Field<PrintPreviewControl>(dialog, "print_preview"), "page_infos");
 					if (infos == null) return false;
 					pages = infos.Length;
 					if (run == 0)
