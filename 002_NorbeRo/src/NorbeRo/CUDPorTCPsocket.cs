@@ -410,8 +410,8 @@ namespace NorbeRo
             m_socket.Blocking = true;
 
 
-            // UDP sockets and TCP servers bind to the local endpoint. A TCP client instead
-            // connects to m_TCPclientDestServerEndPoint, which must then be non-null.
+            // UDP sockets and TCP servers bind to the local endpoint; a TCP server then listens. A
+            // TCP client instead connects to m_TCPclientDestServerEndPoint, which must then be non-null.
             if (m_socketProtocol == CUDPorTCPsocket.SOCKETPROTOCOL_UDP || m_tcpClientServerType == CUDPorTCPsocket.TCP_CLIENTSERVER_TYPE_server)
             {
                 // bind the created socket to the given send port
@@ -428,7 +428,8 @@ namespace NorbeRo
 
                     m_socketIsCreated = true;
 
-                    return true;
+                    if (m_socketProtocol == CUDPorTCPsocket.SOCKETPROTOCOL_UDP)
+                        return true;
                 }
                 catch
                 {
@@ -440,7 +441,6 @@ namespace NorbeRo
                     return false;
                 }
             }
-            else
             {
                 if (m_socketProtocol == CUDPorTCPsocket.SOCKETPROTOCOL_TCP)
                 {
@@ -629,6 +629,79 @@ namespace NorbeRo
         protected void ReceiveAllTCPmessages()
         {
             FlushInitialIncomingMessages();
+
+            // A server takes its one client's connection (Listen(1)) and from then on talks on it.
+            if (m_tcpClientServerType == TCP_CLIENTSERVER_TYPE_server && !m_socket.Connected)
+            {
+                if (!m_socket.Poll(0, SelectMode.SelectRead))
+                    return;
+                Socket listener = m_socket;
+                m_socket = listener.Accept();
+                listener.Close();
+                WriteLog(TextColour.blue, "TCP client connected: " + m_socket.RemoteEndPoint.ToString());
+            }
+
+            // Each fragment is read whole: its 24-byte header (see TCPMESSAGE_FRAGMENT_SIZE), then
+            // its data, appended to the message in m_TCPreceiverBuff.
+            byte[] header = new byte[24];
+            while (!m_bEndSocketThreadNow && m_socket.Available >= 24)
+            {
+                ReceiveTCPbytes(header, 0, 24);
+                if (BitConverter.ToInt32(header, 0) != TCPMESSAGE_START_MESS_IDENTIFIER)
+                {
+                    WriteLog(TextColour.red, "TCP fragment header without the start identifier");
+                    continue;
+                }
+                int messageID = BitConverter.ToInt32(header, 4);
+                int fragmentID = BitConverter.ToInt32(header, 8);
+                int fragmentByteCount = BitConverter.ToInt32(header, 16);
+
+                if (fragmentID == 0)
+                {
+                    m_currentlyReceiving_messageID = messageID;
+                    m_currentlyReceiving_bytesReceivedSoFar = 0;
+                    m_currentlyReceiving_NumFragmentsExpected = BitConverter.ToInt32(header, 12);
+                    m_currentlyReceiving_totalBytesExpected = BitConverter.ToInt32(header, 20);
+                    m_currentlyReceiving_senderEndPoint = new IPENDPOINT(m_socket.RemoteEndPoint);
+                }
+                else if (messageID != m_currentlyReceiving_messageID || fragmentID != m_currentlyReceiving_latestFragmentNumber + 1)
+                {
+                    WriteLog(TextColour.red, "TCP fragment {0} of message {1} out of sequence: dropped", fragmentID, messageID);
+                    m_currentlyReceiving_messageID = -99;
+                    m_currentlyReceiving_bytesReceivedSoFar = 0;
+                }
+
+                ReceiveTCPbytes(m_TCPreceiverBuff, m_currentlyReceiving_bytesReceivedSoFar, fragmentByteCount);
+                if (m_currentlyReceiving_messageID != messageID)
+                    continue;
+                m_currentlyReceiving_bytesReceivedSoFar += fragmentByteCount;
+                m_currentlyReceiving_latestFragmentNumber = fragmentID;
+
+                if (fragmentID == m_currentlyReceiving_NumFragmentsExpected - 1)
+                {
+                    RECEIVED_SOCKETMESS newMess = new RECEIVED_SOCKETMESS();
+                    newMess.m_messUserData = new byte[m_currentlyReceiving_bytesReceivedSoFar];
+                    Buffer.BlockCopy(m_TCPreceiverBuff, 0, newMess.m_messUserData, 0, m_currentlyReceiving_bytesReceivedSoFar);
+                    newMess.m_EndPointOfSenderAccordingToRecvFrom = m_currentlyReceiving_senderEndPoint;
+                    AddMessageToReceivedQueue(newMess);
+                    m_currentlyReceiving_messageID = -99;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Blocks until count bytes have come; the sender writes each fragment whole.
+        /// </summary>
+        private void ReceiveTCPbytes(byte[] buff, int offset, int count)
+        {
+            int got = 0;
+            while (got < count)
+            {
+                int n = m_socket.Receive(buff, offset + got, count - got, SocketFlags.None);
+                if (n == 0)
+                    throw new SocketException((int)SocketError.ConnectionReset);
+                got += n;
+            }
         }
 
         protected void FlushInitialIncomingMessages()
@@ -794,11 +867,11 @@ namespace NorbeRo
 				}
 				// Worked example: a 10000-byte message goes out as fragments of 4024, 4024 and
 				// 1952 data bytes. Each is sent with a 24-byte header (4048, 4048, 1976 bytes).
-				// The numFragmentsTotal field is written as 10000 / 4024 = 2.
+				// The numFragmentsTotal field is 3, the fragments needed.
 				int dataPointerOffset = 0;
 				int bytesLeftToSend = message.m_messUserData.Length;
 				int fragmentCount=0;
-				int numFragments = message.m_messUserData.Length / CUDPorTCPsocket.TCPMESSAGE_FRAGMENT_SIZE;
+				int numFragments = (message.m_messUserData.Length + CUDPorTCPsocket.TCPMESSAGE_FRAGMENT_SIZE - 1) / CUDPorTCPsocket.TCPMESSAGE_FRAGMENT_SIZE;
 				// All fragments of this message carry the same ID.
 				int messIDval = GetNextUniqueSendTCPmessageID();
 				// some fragments

@@ -31,7 +31,7 @@ namespace LumiSoft.Net.STUN.Client
 
 		/// <summary>
 		/// Gets type of discovered NAT.
-		/// <b>Note:</b> You must check PublicEndPoint != null,because if DiscoverType is SymmetricUDPFirewall PublicEndPoint=null.
+		/// <b>Note:</b> You must check PublicEndPoint != null,because if NetType is UdpBlocked PublicEndPoint=null.
 		/// </summary>
 		public STUN_NetType NetType
 		{
