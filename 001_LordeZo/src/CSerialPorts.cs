@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows.Forms;
-using System.Speech.Synthesis;
 using System.Threading;
 using NorbeRo;
 

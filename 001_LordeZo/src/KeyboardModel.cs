@@ -113,7 +113,7 @@ namespace LordeZo
             if (m_bSendToSpecificWindow == false)
             {
                 /* Creating the Input structure. */
-                NorbeRo.INPUT input = new NorbeRo.INPUT();
+                INPUT input = new INPUT();
 
                 /* This structure will be used to create the keyboard input event. */
                 input.type = 1; /* 1 is for keyboard input */
@@ -138,7 +138,7 @@ namespace LordeZo
             if (m_bSendToSpecificWindow == false)
             {
                 /* Creating the Input structure. */
-                NorbeRo.INPUT input = new NorbeRo.INPUT();
+                INPUT input = new INPUT();
 
                 /* This structure will be used to create the keyboard input event. */
                 input.type = 1; // 1 is for keyboard input

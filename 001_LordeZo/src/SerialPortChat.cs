@@ -112,9 +112,9 @@ namespace LordeZo
         }
 
         /// <summary>
-        /// Finds the last newline in the buffer, so several complete lines arrive as one message
-        /// with the inner newlines kept. For example, buffer "a\nb\nc" gives "a\nb" and leaves "c".
-        /// A '\r' before the newline is kept.
+        /// Takes the first line in the buffer, so each line arrives as one message, as from a real
+        /// port. For example, buffer "a\nb\nc" gives "a" and leaves "b\nc". A '\r' before the
+        /// newline is kept.
         /// </summary>
         protected override bool ReadSerialMess_orLine(out string theMess, out byte[] bytes)
         {
@@ -130,6 +130,7 @@ namespace LordeZo
                     {
                         bHaveANewLine = true;
                         newLineInd = i;
+                        break;
                     }
                 }
 

@@ -27,8 +27,6 @@ namespace LordeZo
             // This has to give the same base name that CreateShortcut used for the .lnk, or the
             // rename below will not find the file.
             string justFilename = FileIO.GetFileName_withFileExtensionStrippedOff(FileIO.GetFilenameFromFileAndPath(targetPathAndFileName));
-            // RenameShortcut works under USERPROFILE\desktop while the creation step used the
-            // Desktop special folder, so both have to point at the same place for this to succeed.
             RenameShortcut(justFilename, nameOnDesktop);
         }
 
@@ -103,16 +101,16 @@ namespace LordeZo
         }
 
         /// <summary>
-        /// Both names are bare, without ".lnk", and the path is always built under
-        /// USERPROFILE\desktop whatever the Desktop special folder says.
+        /// Both names are bare, without ".lnk", and the shortcut is in the Desktop special folder,
+        /// where CreateDesktopShortcut puts it.
         /// </summary>
         public static void RenameShortcut(string oldName, string newName)
         {
-            string root = Environment.GetEnvironmentVariable("USERPROFILE");
+            string root = GetDesktopFolder();
 
             // lets assume we're always talking about the root desktop...
-            string oldPathAndFile = root + @"\desktop\" + oldName + ".lnk";
-            string newPathAndFile = root + @"\desktop\" + newName + ".lnk";
+            string oldPathAndFile = root + System.IO.Path.DirectorySeparatorChar + oldName + ".lnk";
+            string newPathAndFile = root + System.IO.Path.DirectorySeparatorChar + newName + ".lnk";
 
             var exists = System.IO.File.Exists(oldPathAndFile);
             // If the names are the same nothing happens. Otherwise an existing target is deleted

@@ -108,7 +108,7 @@ namespace LordeZo
 
         if (m_bItsAsongSnippet)
         {
-                Duration        dur;
+                System.Windows.Duration dur;
             dur = m_mediaPlayerSFX[index].NaturalDuration;
             TimeSpan    totalTimeSpan = dur.TimeSpan;
             // NaturalDuration has no TimeSpan until the media is opened, so reading it too early

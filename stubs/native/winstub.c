@@ -2,7 +2,9 @@
  * Stand-in for the Windows DLLs that LordeZo and NorbeRo import (user32, shell32, shfolder,
  * winmm), built with gcc for this machine and mapped by <dllmap> in LordeZo.dll.config and
  * NorbeRo.dll.config. It answers as a desktop with no other windows would: no window is
- * found, messages go nowhere, there is no shell to refresh.
+ * found, messages go nowhere, there is no shell to refresh. Key events (SendInput, and
+ * WM_KEYDOWN/WM_KEYUP sent by SendMessage) are written as lines "down|up <virtual-key code>"
+ * (with " window <handle>" for a message) to the file named by WINSTUB_KEYLOG, if set.
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -11,9 +13,27 @@
 
 typedef intptr_t HANDLE;
 
+static void LogKey(int up, unsigned vk, HANDLE hWnd, int toWindow)
+{
+	const char *path = getenv("WINSTUB_KEYLOG");
+	FILE *f = path ? fopen(path, "a") : NULL;
+	if (f == NULL)
+		return;
+	if (toWindow)
+		fprintf(f, "%s %u window %ld\n", up ? "up" : "down", vk, (long)hWnd);
+	else
+		fprintf(f, "%s %u\n", up ? "up" : "down", vk);
+	fclose(f);
+}
+
 /* ---- user32: windows ---- */
 HANDLE FindWindow(const char *className, const char *windowName) { return 0; }
-intptr_t SendMessage(HANDLE hWnd, uint32_t msg, intptr_t wParam, intptr_t lParam) { return 0; }
+intptr_t SendMessage(HANDLE hWnd, uint32_t msg, intptr_t wParam, intptr_t lParam)
+{
+	if (msg == 0x100 || msg == 0x101)	/* WM_KEYDOWN, WM_KEYUP */
+		LogKey(msg == 0x101, (uint16_t)wParam, hWnd, 1);
+	return 0;
+}
 int SetForegroundWindow(HANDLE hWnd) { return 0; }
 HANDLE GetForegroundWindow(void) { return 0; }
 int GetWindowThreadProcessId(HANDLE hWnd, int *processId) { if (processId) *processId = 0; return 0; }
@@ -31,7 +51,16 @@ int UnhookWindowsHookEx(HANDLE hook) { return 0; }
 int CallNextHookEx(HANDLE hook, int code, intptr_t wParam, intptr_t lParam) { return 0; }
 
 /* ---- user32: keyboard ---- */
-uint32_t SendInput(uint32_t count, void *inputs, int size) { return 0; }
+/* INPUT: type (1 = keyboard) at 0, then KEYBDINPUT: wVk at 4, dwFlags at 8 (2 = KEYEVENTF_KEYUP) */
+uint32_t SendInput(uint32_t count, void *inputs, int size)
+{
+	for (uint32_t i = 0; i < count; i++) {
+		const char *input = (const char *)inputs + (size_t)i * size;
+		if (*(const uint32_t *)input == 1)
+			LogKey((*(const uint32_t *)(input + 8) & 2) != 0, *(const uint16_t *)(input + 4), 0, 0);
+	}
+	return count;
+}
 int Keybd_Event(int key, uint8_t scan, int flags, int extraInfo) { return 0; }
 
 /* ---- shell32 ---- */
