@@ -2,6 +2,14 @@ using NorbeRo;
 using System.Collections.Generic;
 namespace LordeZo
 {
+    /// <summary>
+    /// One row of strings, as FillListViewControl_from_ListOfStringLists takes them.
+    /// </summary>
+    public class StringList
+    {
+        public List<string> strings = new List<string>();
+    }
+
     public class FormStuff
     {
         public static void FillListViewControl_from_ListOfStringLists(System.Windows.Forms.ListView listViewControl, ref List<StringList> strTable)

@@ -10,6 +10,18 @@ namespace LordeZo
 {
 //----------------------------------GDI section----------------------------------------
 
+    /// <summary>
+    /// Where the text stands against the x given: near and left start it there, centre centres it,
+    /// far ends it there.
+    /// </summary>
+    public enum TEXT_ALIGNMENT
+    {
+        DRAWTEXT_ALIGNMENT_near,
+        DRAWTEXT_ALIGNMENT_left,
+        DRAWTEXT_ALIGNMENT_centre,
+        DRAWTEXT_ALIGNMENT_far
+    }
+
     //---------------------------------------------------------
     public class Colour
     {

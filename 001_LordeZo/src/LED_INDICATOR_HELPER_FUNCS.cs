@@ -1,5 +1,17 @@
 namespace LordeZo
 {
+    public enum LED_INIDICATOR_TYPE
+    {
+        NoLight,
+        Green,
+        Orange,
+        OrangeSlowFlash,
+        OrangeQuickFlash,
+        Red,
+        RedSlowFlash,
+        RedQuickFlash
+    }
+
     // pad comatible
     public class LED_INDICATOR_HELPER_FUNCS
     {
