@@ -788,9 +788,10 @@ namespace LordeZo
                                                 Graphics picBoxGraphicsTarget, InterpolationMode interpolationMode, bool bAllowStretching)
         {
             Rectangle srcRect = new Rectangle(0, 0, m_Bitmap.Width, m_Bitmap.Height);
-            // The target area runs from the offset to the box edge, so the image is stretched to
-            // fill it. bAllowStretching is not consulted.
-            Rectangle pictureBoxRect = new Rectangle(leftX, topY, picBox.Width - leftX, picBox.Height - topY);
+            // With stretching the target area runs from the offset to the box edge, so the image is
+            // stretched to fill it; without, it keeps the image's own size.
+            Rectangle pictureBoxRect = bAllowStretching ? new Rectangle(leftX, topY, picBox.Width - leftX, picBox.Height - topY)
+                                                        : new Rectangle(leftX, topY, m_Bitmap.Width, m_Bitmap.Height);
 
             Copy_partOfCImage_toPartOfPictureBox((RECT)srcRect, picBoxGraphicsTarget, (RECT)pictureBoxRect, interpolationMode);
         }
@@ -912,8 +913,9 @@ namespace LordeZo
         {
             CImage newImage = new CImage();
             // The pixels are copied into a new bitmap, so the caller keeps ownership of srcBitmap.
-            // m_bpp stays at its default of 8 even though the copy is 32-bit.
+            // The copy is 32-bit.
             newImage.m_Bitmap = new Bitmap(srcBitmap, srcBitmap.Width, srcBitmap.Height);
+            newImage.m_bpp = 32;
             newImage.m_width = srcBitmap.Width;
             newImage.m_height = srcBitmap.Height;
 
@@ -1380,7 +1382,7 @@ namespace LordeZo
                 // test bits per pixel
                 System.Drawing.Imaging.PixelFormat pf = image.m_Bitmap.PixelFormat;
                 // m_bpp records the loaded format for a moment but is always overwritten with 32
-                // below, even though m_Bitmap keeps its original format.
+                // below, when m_Bitmap becomes the 32-bit canvas.
                 switch (pf)
                 {
                     case System.Drawing.Imaging.PixelFormat.Format8bppIndexed:
@@ -1409,9 +1411,8 @@ namespace LordeZo
                     w = newWidth;
                 if (newHeight != -99)
                     h = newHeight;
-                // The cleared canvas is disposed at the end of the using block and never assigned,
-                // so m_Bitmap stays the bitmap loaded from the file.
-                using (Bitmap bmp = new Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                // The cleared canvas replaces the bitmap loaded from the file, which is disposed.
+                Bitmap bmp = new Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 {
                     using (Graphics g = Graphics.FromImage(bmp))
                     {
@@ -1429,6 +1430,10 @@ namespace LordeZo
                         
                         g.DrawImageUnscaled(image.m_Bitmap, 0, 0);//need this to preserve the transparency
                     }
+                    image.m_Bitmap.Dispose();
+                    image.m_Bitmap = bmp;
+                    image.m_width = w;
+                    image.m_height = h;
                     image.m_bpp = 32;
                 }
             }

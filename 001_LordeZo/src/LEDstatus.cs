@@ -82,7 +82,7 @@ namespace LordeZo
 
             // The first call on a new LED compares against black (0,0,0), so any non-black colour
             // triggers a redraw.
-            if (currColor != m_lastDrawnColor)
+            if (currColor.red != m_lastDrawnColor.red || currColor.green != m_lastDrawnColor.green || currColor.blue != m_lastDrawnColor.blue)
             {
                 bShouldRedraw = true;
                 theColour = currColor;

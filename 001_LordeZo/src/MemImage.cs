@@ -154,9 +154,9 @@ namespace LordeZo
 
         public void SetRGB(int x, int y, int red, int green, int blue) // BYTE red, BYTE green, BYTE blue) 
         {
-            // The top byte is left 0. Packing puts red in bits 16-23 and blue in bits 0-7, e.g.
-            // (255,128,0) gives 0x00FF8000.
-            UInt32 colVal = ((0 << 24) +
+            // The top byte, alpha, is 255 (opaque). Packing puts red in bits 16-23 and blue in
+            // bits 0-7, e.g. (255,128,0) gives 0xFFFF8000.
+            UInt32 colVal = ((0xFFu << 24) +
                 ((UInt32)(red) << 16) +
                 ((UInt32)(green) << 8) +
                 ((UInt32)(blue)));

@@ -44,9 +44,9 @@ namespace LordeZo
             {
                 m_originalWidth = newBitmap.Width;
                 m_originalHeight = newBitmap.Height;
-                // This drops the old-size buffer so frames of two different sizes are never
-                // compared.
-                m_prevImageData = null;
+                // This drops the old-size frame, which the swap below would make "previous", so
+                // frames of two different sizes are never compared.
+                m_latestImageData = null;
             }
 
             // rename the images

@@ -210,8 +210,7 @@ namespace LordeZo
                 var                 g                           =   Graphics.FromImage(capture);
                 g.CopyFromScreen(screenRect.Left, screenRect.Top, 0, 0, screenRect.Size);
 
-                // The result of Replace is discarded, so the path is used exactly as given.
-                pathAndFileName.Replace("//", "\\");
+                pathAndFileName = pathAndFileName.Replace("//", "\\");
                 // Saved as JPEG whatever the file extension is. Any error is shown to the user
                 // rather than thrown.
                 capture.Save(pathAndFileName, ImageFormat.Jpeg);
@@ -225,7 +224,7 @@ namespace LordeZo
 
         public static void CaptureScreenshotOfForm(Form form, string pathAndFileName)
         {
-            pathAndFileName.Replace("//", "\\");
+            pathAndFileName = pathAndFileName.Replace("//", "\\");
             using (Bitmap bmp = new Bitmap(form.Width, form.Height))
             {
                 form.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));

@@ -761,10 +761,9 @@ namespace LordeZo
 
         public void InitInfoIcon()
         {
-            // InitButton attaches the base hover handlers, and the handlers below are attached on
-            // top of them. Hover state is therefore set twice per event, which is harmless because
-            // it is idempotent.
-            InitButton();
+            // The base constructor has already run InitButton (hover handlers, flash timer), so
+            // only the background image is brought up to date here.
+            this.BackgroundImage = m_backgroundImage;
             this.Size = new System.Drawing.Size(20, 20);
             // A fixed default position. The hosting form is expected to move the icon.
             this.Location = new Point(100, 100);

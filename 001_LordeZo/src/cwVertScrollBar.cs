@@ -16,8 +16,8 @@ namespace LordeZo
         public double GetPercentagePositionFromTop()
         {
             // Value can only reach Maximum - LargeChange + 1, so this range maps the top to 0 and
-            // the furthest usual scroll to 100; the defaults give 225.
-            double effectiveMax = Maximum - LargeChange - Minimum;
+            // the bottom to 100; the defaults give 226.
+            double effectiveMax = Maximum - LargeChange + 1 - Minimum;
             double perc = (Value - Minimum) / effectiveMax * 100;
             return perc;
         }
@@ -25,8 +25,8 @@ namespace LordeZo
         public void SetScrollBarPositionFromPercentage(double percent)
         {
             percent = NorbeRo.MATH.LimitDouble(percent, 0, 100);
-            double effectiveMax = Maximum - LargeChange - Minimum;
-            // With the defaults, 50% gives 112.5, which is stored as 112.
+            double effectiveMax = Maximum - LargeChange + 1 - Minimum;
+            // With the defaults, 50% gives 113.
             double calcedValue = (percent / 100 * effectiveMax) + Minimum;
             Value = (int)(calcedValue);
         }
