@@ -404,7 +404,7 @@ namespace LordeZo
 			// leave the two out of step.
 			if (mirroredState != m_lastMirroredState)
             {
-				m_Bitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
+				RotateFlipCopy(ref m_Bitmap, RotateFlipType.RotateNoneFlipX);
 			}
             else
             {
@@ -528,7 +528,17 @@ namespace LordeZo
         public static void FlipImage(ref CImage image, ref CImage tmpImage)
         {
             // Rotating 180 and flipping X together give a vertical flip. tmpImage is not used.
-            image.m_Bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+            RotateFlipCopy(ref image.m_Bitmap, RotateFlipType.Rotate180FlipX);
+        }
+
+
+        // The flip is made on a copy, which then replaces the bitmap: on Mono a flip in place is
+        // lost on an ARGB bitmap that has been drawn on.
+        static void RotateFlipCopy(ref Bitmap bitmap, RotateFlipType rotateFlipType)
+        {
+            Bitmap flipped = (Bitmap)bitmap.Clone();
+            flipped.RotateFlip(rotateFlipType);
+            bitmap = flipped;
         }
 
 
@@ -892,7 +902,9 @@ namespace LordeZo
             // callers must check IsNull.
             if (bpp == 32)
             {
-                m_Bitmap = new Bitmap(width, height, PixelFormat.Format32bppRgb);
+                // ARGB, as MakeTransparent needs it on Mono: there it turns the keyed pixels of
+                // an RGB bitmap opaque white.
+                m_Bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
 
             }
             else
@@ -1032,7 +1044,7 @@ namespace LordeZo
             CImage cImage = CreateImageCopy();
 
             // mirror
-            cImage.m_Bitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            RotateFlipCopy(ref cImage.m_Bitmap, RotateFlipType.RotateNoneFlipX);
             cImage.m_transparentColour = m_transparentColour;
 
             return cImage;
