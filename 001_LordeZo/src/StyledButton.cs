@@ -1215,7 +1215,6 @@ namespace LordeZo
         }
 
 
-#if SERIALPORTCHAT // SerialPortChat (CSerialPorts.cs) is not built yet: drop this #if when it is
         /// <summary>
         /// Tries each port in turn and returns true on the first port whose first reply passes
         /// SerialReplyTesterFunc. It returns false if there are no ports or none pass. Every port
@@ -1328,6 +1327,5 @@ namespace LordeZo
 
             return false;
         }
-#endif
     }
 }

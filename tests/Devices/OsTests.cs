@@ -32,6 +32,49 @@ namespace Tests.Devices
 			Assert.Null(value());
 		}
 
+		// Runs the action, answering each message box it brings up with the next of the given
+		// buttons (a box without that button gets its first), and gives the buttons pressed.
+		static List<string> AnsweringMessageBoxes(Action action, params string[] buttons)
+		{
+			var left = new Queue<string>(buttons);
+			var pressed = new List<string>();
+			Form last = null;
+			var timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != last);
+				if (box == null) return;
+				last = box;
+				string wanted = left.Count > 0 ? left.Dequeue() : "";
+				List<Button> choices = box.Controls.OfType<Button>().ToList();
+				Button button = choices.FirstOrDefault(b => b.Text.Replace("&", "") == wanted) ?? choices[0];
+				pressed.Add(button.Text.Replace("&", ""));
+				button.PerformClick();
+			};
+			timer.Start();
+			try { action(); }
+			finally { timer.Dispose(); }
+			return pressed;
+		}
+
+		[Fact]
+		public void ComPortEntries_areListed_andThoseWithNoPresentPortDeleted()
+		{
+			const string Ports = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Ports";
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Ports))
+			{
+				foreach (string name in new[] { "COM1:", "COM7:", "HI_SIM1023", "LPT1:" })
+					key.SetValue(name, "9600,n,8,1");
+			}
+			Assert.True(COMportsInRegistry.GetAllCOMportNames_includingNonPresentOnes(out List<string> comPorts));
+			Assert.Equal(new[] { "COM1:", "COM7:" }, comPorts.OrderBy(n => n));
+
+			// Mono names no port COMn, so both are absent: asked, then told how many went.
+			Assert.Equal(new[] { "Yes", "OK" }, AnsweringMessageBoxes(() => COMportsInRegistry.DeleteAllNonPresentCOMports(true), "Yes", "OK"));
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Ports))
+				Assert.Equal(new[] { "HI_SIM1023", "LPT1:" }, key.GetValueNames().OrderBy(n => n));
+		}
+
 		[Fact]
 		public void Keyboard_pressesAndReleasesByName_stickyModifiers_toTheSystemOrOneWindow()
 		{
@@ -85,14 +128,47 @@ namespace Tests.Devices
 			recognizer.BeginSpeechRecognition(ref commands);
 			Assert.True(recognizer.m_bSpeechRecognitionWorking);
 
+			// Mono lets the stand-in go on reading only if every writer in this process shares it.
+			Action<string> say = words =>
+			{
+				using (var writer = new StreamWriter(new FileStream(source, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+					writer.Write(words);
+			};
 			string phrase = null;
-			File.AppendAllText(source, "x\nhello\n");
+			say("x\nhello\n");
 			Thread.Sleep(1000);
 			Assert.False(recognizer.GetLastPhraseRecognised_forApp_andReset(out phrase));
-			File.AppendAllText(source, "open\n");
+			say("open\n");
 			SerialTests.WaitToTake(() => recognizer.GetLastPhraseRecognised_forApp_andReset(out phrase));
 			Assert.Equal("open", phrase);
 			Assert.False(recognizer.GetLastPhraseRecognised_forApp_andReset(out phrase));
+		}
+
+		[Fact]
+		public void AppLogger_writesTheRtfFile_andFillsTheLogBox_fromAnyThread()
+		{
+			Globals.m_platformType = Globals.PLATFORM_TYPE.winforms;
+			string desktop = NewTempDir();
+			Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+			AppLogger logger = AppLogger.Instance;
+			logger.InitLogger("MyApp logs");
+			using (var form = new Form())
+			{
+				var box = new LogBox { Height = 200 };
+				form.Controls.Add(box);
+				form.Show();
+				logger.GiveReferenceToScreenLogBox(box);
+				logger.AddToLogAndScreenMessages("on the GUI thread", TextColour.blue);
+				var worker = new Thread(() => logger.AddToLogAndScreenMessages("from a worker", TextColour.red));
+				worker.Start();
+				WaitFor(() => box.Text.Contains("from a worker"));
+				Assert.Contains("on the GUI thread", box.Text);
+			}
+			using (var rtf = new RichTextBox())
+			{
+				rtf.Rtf = File.ReadAllText(Directory.GetFiles(Path.Combine(desktop, "MyApp logs"), "*.rtf").Single());
+				Assert.Equal(new[] { "Started logger", "on the GUI thread", "from a worker" }, rtf.Lines.Where(l => l != ""));
+			}
 		}
 
 		[Fact]

@@ -85,6 +85,36 @@ namespace Tests.Devices
 		}
 
 		[Fact]
+		public void SerialPortHelper_waitsForTheDevicesReply_orGivesUp()
+		{
+			Assert.Equal(SerialPort.GetPortNames(), SerialPortHelper.GetSerialPortNames());
+			// ScanCommPortsAndConnect opens every port listed, here the machine's console too:
+			// its wait for a reply is tried on the pty.
+			Process socat = StartPtyPair(out string a, out string b);
+			var chat = new SerialPortChat();
+			var device = new SerialPort(b, 9600) { ReadTimeout = 20000 };
+			try
+			{
+				Assert.True(chat.InitSerialPortChat(a, 9600, ""));
+				device.Open();
+				var reply = new SerialMessageWithTime();
+				Assert.False(SerialPortHelper.KeepTryingForReceivedReply_orTimeout(chat, ref reply, 300));
+				chat.AddToOutgoingSerialMessages("ID?\n", 10);
+				Assert.Equal("ID?", device.ReadLine());
+				device.Write("DEVICE 1\n");
+				Assert.True(SerialPortHelper.KeepTryingForReceivedReply_orTimeout(chat, ref reply, 20000));
+				Assert.Equal("DEVICE 1", reply.m_text);
+			}
+			finally
+			{
+				chat.DestroySerialPortAndThreads();
+				device.Close();
+				socat.Kill();
+				socat.WaitForExit();
+			}
+		}
+
+		[Fact]
 		public void Simulator_echoesWhatIsSent_andGivesOneMessagePerLine()
 		{
 			var sim = new SimSerialPortChat();
