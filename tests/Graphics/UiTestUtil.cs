@@ -39,6 +39,7 @@ namespace GraphicsTests
         {
             Form form = new Form { Size = new System.Drawing.Size(400, 300), StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(0, 0) };
             form.Controls.AddRange(controls);
+            Cursor.Position = new System.Drawing.Point(630, 470);      // off the form
             form.Show();
             TestUtil.WaitFor(() => form.Visible && form.IsHandleCreated);
             for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
