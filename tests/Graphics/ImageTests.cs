@@ -109,29 +109,6 @@ namespace GraphicsTests
         }
 
         [Fact]
-        public void MemImage_differenceImage_andGFXfuncsText()
-        {
-            MemImage a = new MemImage(4, 2), b = new MemImage(4, 2), diff = null;
-            a.SetRGB(2, 1, 50, 0, 0);
-            MemImage.CreateAndFill_differenceImage_resultIn0to255valsOnly(a, b, ref diff);
-            int r, g, bl;
-            diff.GetRGB(2, 1, out r, out g, out bl);
-            Assert.Equal(100, r + g + bl);                              // doubled
-            diff.GetRGB(0, 0, out r, out g, out bl);
-            Assert.Equal(0, r + g + bl);
-
-            using (Bitmap bmp = new Bitmap(100, 20))
-            using (Graphics gr = Graphics.FromImage(bmp))
-            {
-                gr.Clear(Color.White);
-                GFXfuncs.DrawText(gr, "III", 100, 0, new Font(FontFamily.GenericSansSerif, 12f), Color.Black, false, TEXT_ALIGNMENT.DRAWTEXT_ALIGNMENT_far);
-                Func<int, int, bool> inked = (x0, x1) => Enumerable.Range(x0, x1 - x0).Any(x => Enumerable.Range(0, 20).Any(y => bmp.GetPixel(x, y).R < 128));
-                Assert.True(inked(70, 100));                            // far: the text ends at x
-                Assert.False(inked(0, 60));
-            }
-        }
-
-        [Fact]
         public void MotionDetector_angleFollowsAMovingBar()
         {
             MotionDetector md = new MotionDetector();

@@ -8,10 +8,8 @@ namespace GraphicsTests
 {
     static class UiTestUtil
     {
-        /// <summary>
-        /// Runs the action while a timer answers every modal box it opens (with the button named,
-        /// else by closing it); returns the text of each box seen.
-        /// </summary>
+        // Runs the action while a timer answers each modal box it opens (with the button named, else
+        // by closing it); returns the text of each box (Mono's MessageBoxForm keeps it in msgbox_text).
         public static List<string> WithMessageBoxesClosed(Action action, string button = null)
         {
             var seen = new List<string>();
@@ -22,7 +20,7 @@ namespace GraphicsTests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        seen.Add(f.Text + "|" + (f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f)));
+                        seen.Add(f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) as string);
                         Button b = f.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
                         if (b != null) b.PerformClick(); else f.Close();
                     }
