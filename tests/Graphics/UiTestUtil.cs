@@ -8,10 +8,8 @@ namespace GraphicsTests
 {
     static class UiTestUtil
     {
-        /// <summary>
-        /// Runs the action while a timer answers every modal box it opens (with the button named,
-        /// else by closing it); returns the text of each box seen.
-        /// </summary>
+        // Runs the action while a timer answers each modal box it opens (with the button named, else
+        // by closing it); returns the text of each box (Mono's MessageBoxForm keeps it in msgbox_text).
         public static List<string> WithMessageBoxesClosed(Action action, string button = null)
         {
             var seen = new List<string>();
@@ -22,7 +20,7 @@ namespace GraphicsTests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        seen.Add(f.Text + "|" + (f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f)));
+                        seen.Add(f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) as string);
                         Button b = f.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
                         if (b != null) b.PerformClick(); else f.Close();
                     }
@@ -39,6 +37,7 @@ namespace GraphicsTests
         {
             Form form = new Form { Size = new System.Drawing.Size(400, 300), StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(0, 0) };
             form.Controls.AddRange(controls);
+            Cursor.Position = new System.Drawing.Point(630, 470);      // off the form
             form.Show();
             TestUtil.WaitFor(() => form.Visible && form.IsHandleCreated);
             for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
