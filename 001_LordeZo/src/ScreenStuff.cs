@@ -210,7 +210,7 @@ namespace LordeZo
                 var                 g                           =   Graphics.FromImage(capture);
                 g.CopyFromScreen(screenRect.Left, screenRect.Top, 0, 0, screenRect.Size);
 
-                pathAndFileName = System.IO.Path.GetFullPath(pathAndFileName.Replace("//", "\\")); // on Mono (MONO_IOMAP) GetFullPath maps the backslash; the save would not
+                pathAndFileName = pathAndFileName.Replace("//", System.IO.Path.DirectorySeparatorChar.ToString());
                 // Saved as JPEG whatever the file extension is. Any error is shown to the user
                 // rather than thrown.
                 capture.Save(pathAndFileName, ImageFormat.Jpeg);
@@ -224,7 +224,7 @@ namespace LordeZo
 
         public static void CaptureScreenshotOfForm(Form form, string pathAndFileName)
         {
-            pathAndFileName = System.IO.Path.GetFullPath(pathAndFileName.Replace("//", "\\")); // on Mono (MONO_IOMAP) GetFullPath maps the backslash; the save would not
+            pathAndFileName = pathAndFileName.Replace("//", System.IO.Path.DirectorySeparatorChar.ToString());
             using (Bitmap bmp = new Bitmap(form.Width, form.Height))
             {
                 form.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));

@@ -29,24 +29,26 @@ namespace GraphicsTests
             form.BackColor = Color.Red;
             form.Refresh();
             UiTestUtil.Pump(200);
+            string oldDir = Directory.GetCurrentDirectory();
             try
             {
-                // a doubled slash becomes one separator
+                // a doubled slash in a relative path becomes one separator
                 string dir = TestUtil.NewTempDir();
-                ScreenStuff.CaptureScreen(dir + "//screen.jpg");
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(dir));
+                ScreenStuff.CaptureScreen(Path.GetFileName(dir) + "//screen.jpg");
                 using (Bitmap shot = new Bitmap(Path.Combine(dir, "screen.jpg")))
                 {
                     Assert.Equal(Screen.AllScreens[0].Bounds.Size, shot.Size);
                     Color c = shot.GetPixel(form.Width / 2, form.Height / 2);
                     Assert.True(c.R > 200 && c.G < 60 && c.B < 60, c.ToString());
                 }
-                ScreenStuff.CaptureScreenshotOfForm(form, dir + "//form.png");
+                ScreenStuff.CaptureScreenshotOfForm(form, Path.GetFileName(dir) + "//form.png");
                 using (Bitmap shot = new Bitmap(Path.Combine(dir, "form.png")))
                     Assert.Equal(form.Size, shot.Size);
                 Assert.Equal(2, Directory.GetFiles(dir).Length);
                 Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(dir), Path.GetFileName(dir) + "*"));    // no "dir\\name" file
             }
-            finally { form.Close(); }
+            finally { form.Close(); Directory.SetCurrentDirectory(oldDir); }
         }
 
         [Fact]

@@ -90,8 +90,8 @@ namespace NorbeRoTests
         public void IdPasswordHolder_logsAMissingFileWithoutTheArgumentsArray()
         {
             Globals.m_platformType = Globals.PLATFORM_TYPE.winforms;
-            string dir = LoggingTests.NewDir() + "\\";
-            CRtfLogger logger = new CRtfLogger(false, dir, "log.rtf");
+            string dir = LoggingTests.NewDir() + "\\{draft}\\";    // a brace in the text is not a format item
+            CRtfLogger logger = new CRtfLogger(false, LoggingTests.NewDir(), "log.rtf");
             new IDandPasswordHolder(dir, "missing.txt", logger).LoadIDandPasswordFile();
             Assert.Equal("cannot load client ID. " + dir + "missing.txt does not exist.",
                 logger.m_screenMessageList.m_messageList[1].m_message);

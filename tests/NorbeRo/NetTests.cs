@@ -39,6 +39,7 @@ namespace NorbeRoTests
                 CFtpFuncs ftp = new CFtpFuncs(logger);
 
                 Assert.True(ftp.CreateFTPdirectory(site, "up"));
+                Assert.True(ftp.CreateFTPdirectory(site, "{draft}"));    // a brace in the text is not a format item
                 Assert.True(ftp.upload(site, "report.txt", "hello"));
                 Assert.Equal("hello", File.ReadAllText(Path.Combine(served, "up", "report.txt")));
                 Assert.Equal("ftp://127.0.0.1:" + port + "/up/report.txt", site.Get_FTP_URL_combinedPathAndFileName("report.txt"));
@@ -59,21 +60,22 @@ namespace NorbeRoTests
             catch (SocketException) { return false; }
         }
 
+        /// <summary>The root URL of a folder holding updates.html.</summary>
         static string Page(string html)
         {
-            string page = Path.Combine(LoggingTests.NewDir(), "updates.html");
-            File.WriteAllText(page, html);
-            return new Uri(page).AbsoluteUri;
+            string dir = LoggingTests.NewDir();
+            File.WriteAllText(Path.Combine(dir, "updates.html"), html);
+            return new Uri(dir).AbsoluteUri;
         }
 
         [Fact]
         public void AutoUpdater_findsTheNewestUpdate_asAnAbsoluteUrl()
         {
-            string page = Page("<a href=\"X_1.0.4.0.exe\">a</a> <a href=\"dl/X_1.2.0.0.exe\">b</a> <a href=\"X_1.1.9.9.exe\">c</a>");
+            string root = Page("<a href=\"X_1.0.4.0.exe\">a</a> <a href=\"dl/X_1.2.0.0.exe\">b</a> <a href=\"X_1.1.9.9.exe\">c</a>");
             FileDownloadInfo info;
             string error;
-            Assert.True(AutoUpdater.GetNewestUpdateInfo(out info, "http://127.0.0.1/site", page, "X_", out error));
-            Assert.Equal("http://127.0.0.1/site/dl/X_1.2.0.0.exe", info.m_downloadURL);
+            Assert.True(AutoUpdater.GetNewestUpdateInfo(out info, root, "updates.html", "X_", out error));
+            Assert.Equal(root + "/dl/X_1.2.0.0.exe", info.m_downloadURL);
             Assert.Equal("1.2.0.0", info.m_versionNum.VersionNum_toDotSeperatedVersionString());
         }
 
@@ -82,8 +84,9 @@ namespace NorbeRoTests
         {
             FileDownloadInfo info;
             string error;
-            Assert.True(AutoUpdater.GetNewestUpdateInfo(out info, "http://127.0.0.1/site/", Page("<p><a href=\"X_2.0.0.1.exe\">x</a>"), "X_", out error));
-            Assert.Equal("http://127.0.0.1/site/X_2.0.0.1.exe", info.m_downloadURL);
+            string root = Page("<p><a href=\"X_2.0.0.1.exe\">x</a>") + "/";
+            Assert.True(AutoUpdater.GetNewestUpdateInfo(out info, root, "updates.html", "X_", out error));
+            Assert.Equal(root + "X_2.0.0.1.exe", info.m_downloadURL);
         }
 
         [Fact]
@@ -91,7 +94,7 @@ namespace NorbeRoTests
         {
             FileDownloadInfo info;
             string error;
-            Assert.False(AutoUpdater.GetNewestUpdateInfo(out info, "http://127.0.0.1/", Page("<a href=\"Y_1.0.0.0.exe\">"), "X_", out error));
+            Assert.False(AutoUpdater.GetNewestUpdateInfo(out info, Page("<a href=\"Y_1.0.0.0.exe\">"), "updates.html", "X_", out error));
             Assert.Equal("No updates available", error);
         }
     }

@@ -166,16 +166,16 @@ namespace Tests.SetupAndPrint
 			return listener;
 		}
 
-		/// <summary>Runs the update check against a page listing the given setup files.</summary>
+		/// <summary>Runs the update check against a page, named relative to the root, listing the given setup files as a folder listing does.</summary>
 		static void CheckForUpdate(string served, string downloadFolder, params string[] listed)
 		{
 			File.WriteAllText(Path.Combine(served, "downloadTest.htm"),
-				string.Concat(listed.Select(name => "<p><a href=\"" + name + "\">download</a></p>\n")));
+				string.Concat(listed.Select(name => "<p><a href=\"" + name + "\">" + name + "</a></p>\n")));
 			string root;
 			using (HttpListener server = Serve(served, out root))
 			{
 				FileDownloadInfo info;
-				SoftwareUpdateHelper.CheckFor_andOfferToDo_softwareVersionUpdate(null, true, "TypeAccent", downloadFolder, root, root + "downloadTest.htm",
+				SoftwareUpdateHelper.CheckFor_andOfferToDo_softwareVersionUpdate(null, true, "TypeAccent", downloadFolder, root, "downloadTest.htm",
 					InstallerConsts.GetFirstCommonPart_ofSetupFileName(), InstallerConsts.ASSEMBLY_STRING_versionString, true, true, out info);
 			}
 		}

@@ -37,6 +37,7 @@ namespace NorbeRo
 
 					try
 					{
+						StringFuncs.ConvertRelativeWebURL_toFixedURL_ifIsntAlready( ref webpageURL_containingUpdateLinks, rootWebURL );
 						allTxt = wc.DownloadString( webpageURL_containingUpdateLinks );
 					}
 					catch( Exception )
@@ -105,8 +106,7 @@ namespace NorbeRo
 			{
 			}
 
-				// Reached when a later step throws, for example when a match has no enclosing
-				// quotes.
+				// Reached when a later step throws.
 				errorReasonStr = "General error";
 				return false; //catch all error
 
@@ -150,10 +150,11 @@ namespace NorbeRo
 				int revWebFilenameStartPos = firstNeighboringIndex;
 				bool bReachedQuote = false;
 				// Stops with allText[revWebFilenameStartPos - 1] being a quote, so the substring
-				// starts just after it. With no quote before the match, the index goes negative
-				// and throws.
+				// starts just after it. A match that meets a tag's '>' or the start of the text
+				// first is not inside a quoted attribute (e.g. link text), and is passed over.
 				while( !bReachedQuote )
 				{
+					if( revWebFilenameStartPos < 1 || allText[revWebFilenameStartPos - 1] == '>' ) break;
 					char currChar = allText[revWebFilenameStartPos - 1];
 					if( currChar == '"' ) bReachedQuote = true;
 					else revWebFilenameStartPos--;
@@ -162,14 +163,16 @@ namespace NorbeRo
 				int endOfVersionPart = firstNeighboringIndex + 1;
 				bool bReachedQuoteEnd = false;
 				// Stops with allText[endOfVersionPart + 1] being a quote, so the substring ends
-				// just before the closing quote.
+				// just before the closing quote. Meeting a tag's '<' or the end of the text first
+				// passes the match over.
 				while( !bReachedQuoteEnd )
 				{
+					if( endOfVersionPart + 1 >= allText.Length || allText[endOfVersionPart + 1] == '<' ) break;
 					char currChar = allText[endOfVersionPart + 1];
 					if( currChar == '"' ) bReachedQuoteEnd = true;
 					else endOfVersionPart++;
 				} //endwhile each
-
+				if( !bReachedQuote || !bReachedQuoteEnd ) continue;
 
 				FileDownloadInfo newInfo = new FileDownloadInfo();
 

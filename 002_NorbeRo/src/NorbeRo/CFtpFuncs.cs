@@ -26,7 +26,7 @@ namespace NorbeRo
     {
       if (m_pLogger != null)
       {
-        m_pLogger.WriteLog(colourCode, string.Format(str, args));
+        m_pLogger.WriteLog(colourCode, (args != null && args.Length > 0) ? string.Format(str, args) : str);
       }
     }
 
