@@ -321,13 +321,14 @@ namespace Installer
 
 			// copy files
 			//
+			bool bCopiedAllFiles = false;
 			try
 			{
 				m_currentLightGreyProgressMessage = "Copying Files";
 				Thread.Sleep( 1000 );
 				// The source is the process's current directory, so the files to install must be
 				// there when the installer runs.
-				CopyAllTmpFiles_toInstallationPath();
+				bCopiedAllFiles = CopyAllTmpFiles_toInstallationPath();
 			}
 			catch{}
 
@@ -367,9 +368,10 @@ namespace Installer
 			catch{}
 
 
-			m_currentLightGreyProgressMessage = "Finished";
+			// A failed copy is reported instead of "Finished", and the app is not offered for launch.
+			m_currentLightGreyProgressMessage = bCopiedAllFiles ? "Finished" : "Copying files failed";
 
-			m_bShowThe_launchAppOnExit_checkBox = true;
+			m_bShowThe_launchAppOnExit_checkBox = bCopiedAllFiles;
 
 			// Raised last, so the final message and the checkbox request are already in place when
 			// the timer switches to Finish.
@@ -381,9 +383,9 @@ namespace Installer
 
 		/// <summary>
 		/// CreateDirectory also creates missing parent folders and does nothing if the folder
-		/// already exists.
+		/// already exists. Returns false when a file could not be copied.
 		/// </summary>
-		void CopyAllTmpFiles_toInstallationPath()
+		bool CopyAllTmpFiles_toInstallationPath()
 		{
 			// create target dir
 			//
@@ -392,7 +394,7 @@ namespace Installer
 
 			// copy all
 			//
-			FileIO.CopyAllFilesInDirToDir( Directory.GetCurrentDirectory(), m_sChosenInstallPath, filesOnly: false );
+			return FileIO.CopyAllFilesInDirToDir( Directory.GetCurrentDirectory(), m_sChosenInstallPath, filesOnly: false );
 		}
 
 
@@ -431,8 +433,8 @@ namespace Installer
 			textBoxInstallPath.Visible = bState;
 			buttonBrowseForInstallFolder.Visible = bState;
 
-			textBoxInstallPath.Enabled = false;
-			buttonBrowseForInstallFolder.Visible = false;
+			textBoxInstallPath.Enabled = InstallerConsts.m_bTheInstaller_allowsBrowsingOfAlternativeInstallLocation;
+			buttonBrowseForInstallFolder.Visible = bState && InstallerConsts.m_bTheInstaller_allowsBrowsingOfAlternativeInstallLocation;
 		}
 
 		void ShowHide_installationProgressBar( bool bState )

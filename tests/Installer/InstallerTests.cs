@@ -148,6 +148,32 @@ namespace Tests.InstallerJobs
 		}
 
 		[Fact]
+		public void FailedCopy_isReported_andTheAppIsNotOfferedForLaunch()
+		{
+			// A file stands where the install folder should be, so the folder cannot be made.
+			string target = Path.Combine(NewTempDir(), "TypeAccent");
+			File.WriteAllText(target, "not a folder");
+			Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", NewTempDir());
+			Registry.LocalMachine.CreateSubKey(UninstallKey).Close();
+
+			var form = new InstallerMainForm();
+			form.Show();
+			try
+			{
+				Button next = Field<Button>(form, "buttonNext");
+				WaitFor(() => next.Enabled);
+				next.PerformClick();
+				Field<TextBox>(form, "textBoxInstallPath").Text = target;
+				next.PerformClick();
+				next.PerformClick();
+				WaitFor(() => next.Text == "Finish", 40);
+				WaitFor(() => Field<Label>(form, "label_lightGreyProgressMessage").Text == "Copying files failed");
+				Assert.False(Field<CheckBox>(form, "checkBox_launchAppOnExit").Visible);
+			}
+			finally { CloseQuietly(form); }
+		}
+
+		[Fact]
 		public void RunningTypeAccent_showsWarning_andHoldsNext_untilItEnds()
 		{
 			string fake = Path.Combine(NewTempDir(), "TypeAccent");
