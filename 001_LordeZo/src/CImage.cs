@@ -125,8 +125,8 @@ namespace LordeZo
 
 
         /// <summary>
-        /// The finalizer disposes the bitmap, so a Bitmap taken out through m_Bitmap or
-        /// GetShadedBitmapImage can be disposed later when this wrapper is collected.
+        /// The finalizer disposes the bitmap, so a Bitmap taken out through m_Bitmap can be
+        /// disposed later when this wrapper is collected; GetShadedBitmapImage's is not.
         /// </summary>
         ~CImage()
         {
@@ -713,11 +713,12 @@ namespace LordeZo
         public static Bitmap GetShadedBitmapImage(Bitmap srcBitmap, ShadedImageColour shadeSettings)
         {
             // Shading works on a copy, so the source bitmap is left unchanged; the returned Bitmap
-            // belongs to the temporary CImage, whose finalizer disposes it.
+            // goes to the caller, so the temporary CImage's finalizer must not dispose it.
             CImage myImage = CreateCImageFromBitmap(srcBitmap);
 
             ShadeImage(myImage, shadeSettings);
 
+            GC.SuppressFinalize(myImage);
             return myImage.m_Bitmap;
         }
 

@@ -37,7 +37,7 @@ namespace GraphicsTests
         static string SavePng(string dir, string name, int w, int h, Color col)
         {
             string path = Path.Combine(dir, name);
-            using (Bitmap b = new Bitmap(w, h, PixelFormat.Format32bppArgb))
+            using (Bitmap b = new Bitmap(w, h, PixelFormat.Format24bppRgb))
             {
                 using (Graphics g = Graphics.FromImage(b)) g.Clear(col);
                 b.Save(path, ImageFormat.Png);
@@ -88,6 +88,10 @@ namespace GraphicsTests
             CImage grey = Filled(4, 4, new Colour(100, 100, 100));
             CImage.ShadeImage(grey, new ShadedImageColour(1.5, 1.5, 1.5, 20, 20, 20));
             AssertRgb(180, 180, 180, Px(grey, 1, 1));
+            Bitmap shaded = CImage.GetShadedBitmapImage(Filled(4, 4, new Colour(100, 100, 100)).m_Bitmap, new ShadedImageColour(1.5, 1.5, 1.5, 20, 20, 20));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            AssertRgb(180, 180, 180, shaded.GetPixel(1, 1));                       // the collected wrapper leaves it alone
             CImage toColour = Filled(4, 4, new Colour(100, 100, 100));
             CImage.RecolourCImage(ref toColour, new Colour(200, 0, 0));
             AssertRgb(220, 20, 20, Px(toColour, 1, 1));
@@ -153,6 +157,9 @@ namespace GraphicsTests
             Color c = Px(img, 5, 5);
             Assert.Equal(255, c.A);
             AssertRgb(220, 20, 20, c);
+
+            img.CopyRawBytesIntoCImage(Enumerable.Repeat(new byte[] { 255, 0, 0, 255 }, 20 * 20).SelectMany(b => b).ToArray());
+            AssertRgb(0, 0, 255, Px(img, 19, 19));                                  // four bytes a pixel, as from a 24-bit file
         }
 
         [Fact]
