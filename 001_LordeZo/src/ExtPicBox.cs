@@ -13,7 +13,7 @@ namespace LordeZo
 public class ExtPicBox : PictureBox
 {
     /// <summary>
-    /// Paint, wheel, mouse-down and timer handling do nothing while this is null, and each locks on
+    /// Paint, wheel, mouse and timer handling do nothing while this is null, and each locks on
     /// this object while it runs.
     /// </summary>
     public CWImageControlBase m_imageClass;
@@ -169,7 +169,7 @@ public class ExtPicBox : PictureBox
     private void ExtPicBox_OnMouseUp(Object sender, MouseEventArgs e)
     {
 
-        if (Visible)
+        if (Visible && m_imageClass != null)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -198,14 +198,14 @@ public class ExtPicBox : PictureBox
                     DoExtPicBoxMouseRightClickAction(e);
                 }
             }
-        }///end if (Visible)
+        }///end if (Visible && m_imageClass != null)
 
     }//end ExtPicBox_OnMouseUp()
 
     //-----------------------------------------------------
     private void ExtPicBox_OnMouseDoubleClick(Object sender, MouseEventArgs e)
     {
-        if (Visible)
+        if (Visible && m_imageClass != null)
         {
             // Windows Forms also delivers a second MouseDown and MouseUp around a double-click, so
             // the click actions above run as well.
@@ -238,7 +238,7 @@ public class ExtPicBox : PictureBox
     private void ExtPicBox_OnMouseMove(Object sender, MouseEventArgs e)
     {
 
-        if (Visible)
+        if (Visible && m_imageClass != null)
         {
             SetMousePositionInfo();
 
@@ -271,7 +271,7 @@ public class ExtPicBox : PictureBox
     private void ExtPicBox_OnMouseHover(Object sender, EventArgs e)
     {
 
-        if (Visible)
+        if (Visible && m_imageClass != null)
         {
             // tell the GL screen that we got ourselves a mouse move...
             m_imageClass.m_dateTimeOfLastMouseMoveOrHoverEvent = DateTime.Now;

@@ -35,8 +35,8 @@ public class AutoHeightTextBox : TextBox
         // example, three lines at a 15 px line height measure about 45, which gives a client
         // height near 47.
         Size textSize = TextRenderer.MeasureText(txt.Text, txt.Font);  
-        // The +2 leaves two pixels below the measured text.
-        txt.ClientSize = new Size(this.Width, textSize.Height + 2);  
+        // The +2 leaves two pixels below the measured text; the client width is kept as it is.
+        txt.ClientSize = new Size(txt.ClientSize.Width, textSize.Height + 2);  
     }//end AutoSizeTextBox()
 
     //--------------------------------------------

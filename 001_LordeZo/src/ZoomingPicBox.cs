@@ -140,7 +140,12 @@ namespace LordeZo
 		public void SetCroppedPreviewImage_andRedraw()
 		{
 			// sets the Image shown in the preview picture box, based on m_theSrcImage, and m_croppedImXpos, m_croppedImYpos and m_currZoom
+			Image previousCroppedImage = Image;
 			Image = GetCroppedImage_basedOnCurrZoomAndPosition(false);
+
+			// the previous preview was made here too, so it is disposed
+			if (previousCroppedImage != null)
+				previousCroppedImage.Dispose();
 
 			Invalidate(false);
 		}

@@ -140,6 +140,9 @@ namespace GraphicsTests
                 Assert.Equal(120, renderer.Wheel);
                 Cursor.Position = box.PointToScreen(new Point(40, 30));
                 TestUtil.WaitFor(() => renderer.IsMouseWithinPicBox());
+                box.m_imageClass = null;                                           // no renderer yet: the mouse is ignored
+                UiTestUtil.Invoke(box, "OnMouseMove", Mouse(MouseButtons.None, 30, 20));
+                UiTestUtil.Invoke(box, "OnMouseUp", Mouse(MouseButtons.Left, 30, 20));
             }
             finally { form.Close(); }
         }
@@ -155,10 +158,12 @@ namespace GraphicsTests
             {
                 box.SetSrcImage(src);
                 box.SetCroppedPreviewImage_andRedraw();
+                Image first = box.Image;
                 Func<int, int, Color> px = (x, y) => ((Bitmap)box.Image).GetPixel(x, y);
                 Assert.Equal(Color.Blue.ToArgb(), px(54, 50).ToArgb());
                 UiTestUtil.Invoke(box, "OnMouseWheel", Mouse(MouseButtons.None, 50, 50, 120));   // in: 90% of the source fills the box
                 Assert.Equal(Color.Red.ToArgb(), px(54, 50).ToArgb());
+                Assert.Throws<ArgumentException>(() => first.Width);                              // the replaced preview is disposed
                 UiTestUtil.Invoke(box, "OnMouseDown", Mouse(MouseButtons.Left, 50, 50));
                 UiTestUtil.Invoke(box, "OnMouseMove", Mouse(MouseButtons.Left, 70, 50));
                 UiTestUtil.Invoke(box, "OnMouseUp", Mouse(MouseButtons.Left, 70, 50));
@@ -275,6 +280,7 @@ namespace GraphicsTests
                 int oneLine = auto.Height;
                 auto.Text = "a\r\nb\r\nc";
                 Assert.True(auto.Height > oneLine * 2);
+                Assert.Equal(200, auto.Width);                                     // the border is not added on
 
                 list.Columns.Add("A", 100); list.Columns.Add("B", 100); list.Columns.Add("C", 100);
                 list.Width = 500;
