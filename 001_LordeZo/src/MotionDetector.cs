@@ -62,8 +62,10 @@ namespace LordeZo
             // Integer division, so for example 640x480 becomes 160x120, and a side under 4 pixels
             // becomes 0.
             m_workingHeight = m_originalHeight / SCALEDOWN;
-            Bitmap downsizedBitmap = ImageAndBitmapHelper.ResizeImage(newBitmap, m_workingWidth, m_workingHeight);
-            MemImage.CopyBitmapToMemImage(downsizedBitmap, ref m_latestImageData);
+            using (Bitmap downsizedBitmap = ImageAndBitmapHelper.ResizeImage(newBitmap, m_workingWidth, m_workingHeight))
+            {
+                MemImage.CopyBitmapToMemImage(downsizedBitmap, ref m_latestImageData);
+            }
 
             if (DoesMotionDetectorHave_2capturedImages())
             {
