@@ -49,6 +49,8 @@ namespace LordeZo
                 g.FillRectangle(lightBrush, topBarsRect);
                 Rectangle lowBarsRect = new Rectangle(fullRect.Left, lowY, fillWidth, lowHeight);
                 g.FillRectangle(darkBrush, lowBarsRect);
+                lightBrush.Dispose();
+                darkBrush.Dispose();
 
                 Brush lightBrush2 = null;
                 Brush darkBrush2 = null;
@@ -59,16 +61,20 @@ namespace LordeZo
                 g.FillRectangle(lightBrush2, topEmptyRect);
                 Rectangle lowEmptyRect = new Rectangle(emptyStartX, lowY, emptyWidth, lowHeight);
                 g.FillRectangle(darkBrush2, lowEmptyRect);
+                lightBrush2.Dispose();
+                darkBrush2.Dispose();
             }
             else
             {
                 Brush fgBrush = new SolidBrush(Colour.ColourToColor(foreColour));
                 Rectangle fgRect = new Rectangle(fullRect.Left, fullRect.Top, fillWidth, fullRect.Height);
                 g.FillRectangle(fgBrush, fgRect);
+                fgBrush.Dispose();
 
                 Brush bgBrush = new SolidBrush(Colour.ColourToColor(backColour));
                 Rectangle bgRect = new Rectangle(emptyStartX, fullRect.Top, emptyWidth, fullRect.Height);
                 g.FillRectangle(bgBrush, bgRect);
+                bgBrush.Dispose();
             }
         }
 

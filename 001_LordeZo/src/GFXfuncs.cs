@@ -36,6 +36,8 @@ namespace LordeZo
                 // GDI+ outlines reach one pixel past Width and Height, while FillRectangle covers
                 // exactly Width x Height.
                 g.DrawRectangle(pen, new Rectangle(rect.left, rect.top, rect.Width(), rect.Height()));
+
+                pen.Dispose();
             }
             else
             {
@@ -95,6 +97,7 @@ namespace LordeZo
             g.DrawString(messageText, font, brush, new System.Drawing.PointF(Xpos, Ypos), textFormat);
 
             brush.Dispose();
+            textFormat.Dispose();
 
         }//end DrawText()
     }//end class

@@ -33,6 +33,7 @@ public class FormLine : System.Windows.Forms.Control
         Pen pen = new Pen(System.Drawing.Color.FromKnownColor(KnownColor.ControlDark), 1.0f);
 
         g.DrawLine(pen, x, y, x + width, y + height);
+        pen.Dispose();
 
     }//end constructor
 

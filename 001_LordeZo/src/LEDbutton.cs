@@ -22,6 +22,7 @@ namespace LordeZo
             Brush textBrush = new SolidBrush(Color.Black);
             // The text starts at x = Size.Width, the control's full width.
             e.Graphics.DrawString(Text, Font, textBrush, Size.Width, 1);
+            textBrush.Dispose();
         }
     }
 }

@@ -209,11 +209,13 @@ namespace LordeZo
 
                 var                 g                           =   Graphics.FromImage(capture);
                 g.CopyFromScreen(screenRect.Left, screenRect.Top, 0, 0, screenRect.Size);
+                g.Dispose();
 
                 pathAndFileName = pathAndFileName.Replace("//", System.IO.Path.DirectorySeparatorChar.ToString());
                 // Saved as JPEG whatever the file extension is. Any error is shown to the user
                 // rather than thrown.
                 capture.Save(pathAndFileName, ImageFormat.Jpeg);
+                capture.Dispose();
             }
             catch (Exception ex)
             {

@@ -213,7 +213,7 @@ namespace LordeZo
                                         )
                                 );
 
-            // The pen is not disposed here, unlike the brushes.
+            borderPen.Dispose();
             topFillBrush.Dispose();
             middleFillBrush.Dispose();
             bottomFillBrush.Dispose();
@@ -344,9 +344,9 @@ namespace LordeZo
                 yellowBrush.Dispose();
 
                 SolidBrush brush = new SolidBrush(Color.Yellow);
-                // The brush is disposed, but the pen built from it is not.
                 Pen pen = new Pen(brush, 2);
                 e.Graphics.DrawRectangle(pen, e.ClipRectangle);
+                pen.Dispose();
                 brush.Dispose();
             }
 
@@ -388,6 +388,7 @@ namespace LordeZo
                                      );
 
                 drawingBrush.Dispose();
+                drawFormat.Dispose();
             }
         }
 
