@@ -79,7 +79,9 @@ namespace LordeZo
 				// Create the Grammar instance.
 				Grammar g = new Grammar(gb);
 
-				// Built with the grammar's culture so the engine and the grammar match.
+				// Built with the grammar's culture so the engine and the grammar match. The engine
+				// before it, from the field or an earlier call, is stopped and released first.
+				m_recEngine.Dispose();
 				m_recEngine = new SpeechRecognitionEngine(gb.Culture);
 				m_recEngine.LoadGrammar(g);
 

@@ -88,12 +88,13 @@ namespace System.Speech.Recognition
 	{
 	}
 
-	public class SpeechRecognitionEngine
+	public class SpeechRecognitionEngine : IDisposable
 	{
 		private const string InputVariable = "SPEECH_STANDIN_INPUT";
 
 		private readonly List<string> m_phrases = new List<string>();
 		private string m_inputPath;
+		private volatile bool m_bDisposed;
 
 		public event EventHandler<SpeechRecognizedEventArgs> SpeechRecognized;
 		public event EventHandler<SpeechDetectedEventArgs> SpeechDetected;
@@ -136,6 +137,12 @@ namespace System.Speech.Recognition
 			new Thread(() => ReadUtterances(mode)) { IsBackground = true }.Start();
 		}
 
+		/// <summary>Stops the reading, as the real engine stops recognising when released.</summary>
+		public void Dispose()
+		{
+			m_bDisposed = true;
+		}
+
 		// reads the source as it grows; a line is one utterance once its newline has arrived
 		private void ReadUtterances(RecognizeMode mode)
 		{
@@ -143,7 +150,7 @@ namespace System.Speech.Recognition
 			{
 				var line = new System.Text.StringBuilder();
 				bool bStop = false;
-				while (!bStop)
+				while (!bStop && !m_bDisposed)
 				{
 					int c = reader.Read();
 					if (c == -1)
