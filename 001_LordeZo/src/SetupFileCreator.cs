@@ -48,12 +48,15 @@ namespace LordeZo
                     return false;
                 }
 
-                // Each step below catches and reports its own errors, so a failure does not stop
-                // the later steps and DoIt can still return true.
+                // Each step below catches and reports its own errors. Only a failed archive move
+                // stops DoIt, since without the archive there is no setup file to build.
                 CreateFileZippingBatchFile();
                 DeletePreviousArchiveInstInReleaseFolder();
                 Run7zippingBatchFile();
-                Copy7zarchiveToFinalInstallFolder();
+                if (!Copy7zarchiveToFinalInstallFolder())
+                {
+                    return false;
+                }
                 
                 MakeSure_7zip_filesExist();
 
@@ -132,7 +135,7 @@ namespace LordeZo
                 MessageBox.Show("Error creating previous archive");
             }
         }
-        private void Copy7zarchiveToFinalInstallFolder()
+        private bool Copy7zarchiveToFinalInstallFolder()
         {
             try
             {
@@ -148,10 +151,12 @@ namespace LordeZo
                     System.IO.File.Delete(destFilename);
                 }
                 System.IO.File.Move(fileNameToMove, destFilename);
+                return true;
             }
             catch (Exception)
             {
                 MessageBox.Show("Error moving 7z archive to Install folder");
+                return false;
             }
         }
         private void Run7zippingBatchFile()
