@@ -169,10 +169,6 @@ namespace LordeZo
             red = (int)((int)(colVal >> 16) & 0xFF);
             green = (int)((int)(colVal >> 8) & 0xFF);
             blue = (int)(colVal & 0xFF);
-
-            // Red and blue are swapped after unpacking, so GetRGB followed by SetRGB on the same
-            // values swaps the two channels.
-            MATH.SwapInts(ref red, ref blue);
         }
 
 
