@@ -630,13 +630,17 @@ namespace LordeZo
             if (serialLogPath != null && serialLogPath != "")
             {
                 this.m_rootSerialLogPath = serialLogPath;
-                // The logger is created before the port is opened, so it stays open even when the
-                // open fails.
+                // The logger is created before the port is opened, so it is closed here when the
+                // open fails: DestroySerialPortAndThreads skips a port that never connected.
                 this.m_pLogger = new CRtfLogger(true, serialLogPath, "SerialLog.rtf");
             }
 
             if (OpenSerialPort(commPortName, BAUDrate) == false)
             {
+                if (this.m_pLogger != null)
+                {
+                    this.m_pLogger.CloseDownLogger();
+                }
                 return false;
             }
 
@@ -691,9 +695,9 @@ namespace LordeZo
                     }
                 }
             }
-            catch (Exception exc)
+            catch (TimeoutException)
             {
-                // assume got timeout
+                // no message yet; any other error goes to the reader loop, which ends the threads
             }
             return bGotNewMess;
         }
@@ -723,7 +727,7 @@ namespace LordeZo
                         lst.Add((byte)value);
                     }
                 }
-                catch (Exception exc)
+                catch (TimeoutException)
                 {
                     bFinished = true;
                 }
