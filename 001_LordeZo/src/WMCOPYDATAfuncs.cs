@@ -110,8 +110,9 @@ namespace LordeZo
 				WMCOPYDATAfuncs.COPYDATASTRUCT copyData = new WMCOPYDATAfuncs.COPYDATASTRUCT();
 				// dwData carries messageID so the receiver can tell message kinds apart.
 				copyData.dwData = new IntPtr(messageID);
-				// Counts the terminating zero, e.g. "abc" gives 4.
-				copyData.cbData = message.Length + 1;
+				// Counts the ANSI bytes StringToHGlobalAnsi writes, which a multibyte code page makes
+				// more than the characters, and the terminating zero, e.g. "abc" gives 4.
+				copyData.cbData = System.Text.Encoding.Default.GetByteCount(message) + 1;
 				copyData.lpData = Marshal.StringToHGlobalAnsi(message);
 				messageDataPtr = copyData.lpData;
 				COPYDATASTRUCTptr = Marshal.AllocCoTaskMem(
