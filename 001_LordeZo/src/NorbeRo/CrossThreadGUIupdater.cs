@@ -18,10 +18,10 @@ namespace NorbeRo
 
         /// <summary>
         /// Sets the closing flag, then waits on a pool thread until no blocking invoke from
-        /// SetControlProperty is in flight, plus one extra second. Being async void, the caller
-        /// cannot await it and returns as soon as the flag is set.
+        /// SetControlProperty is in flight, plus one extra second. The returned task ends with
+        /// that wait, so the caller can await it.
         /// </summary>
-        public static async void AllFutureGUIinvokesShouldBeIgnored_andWaitForCurrentOne()
+        public static async System.Threading.Tasks.Task AllFutureGUIinvokesShouldBeIgnored_andWaitForCurrentOne()
         {
             m_bGUIisClosing_ignoreFutureInvokes = true;
             await System.Threading.Tasks.Task.Factory.StartNew(() =>
