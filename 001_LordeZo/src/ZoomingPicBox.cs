@@ -45,6 +45,10 @@ namespace LordeZo
 			// One forward notch (Delta 120) gives a factor of 0.9, one back notch 1.1, and 240 in
 			// one event gives 0.8.
 			double percChange = 1.0 + (((double)delta / 120.0) * 0.1);	// 120 is the value of 1 hardware "click". 
+
+			// zooming in stops before the crop would truncate to less than one source pixel
+			if(delta < 0 && m_theSrcImage != null && (int)(System.Math.Min(m_theSrcImage.Width, m_theSrcImage.Height) * (m_currZoom * percChange)) < 1)
+				return;
 			m_currZoom *= percChange;
 
 
