@@ -23,6 +23,13 @@ namespace NorbeRoTests
             Assert.Equal("b.rtf", Assert.Single(rtfs).m_fileName);
             Assert.Equal(2, rtfs[0].m_fileSize);
             Assert.Equal("abc", FileIO.GetFileContentsAsString(dir + "\\a.txt"));
+            Assert.Equal("", FileIO.GetFileContentsAsString(dir + "\\missing.txt"));
+            string copyDir = LoggingTests.NewDir();
+            FileIO.WriteStringToFile(copyDir + "\\sub\\b.rtf", "old");
+            using (new FileStream(copyDir + "\\sub\\b.rtf", FileMode.Open, FileAccess.Read, FileShare.None))    // a subfolder's file in use
+            {
+                Assert.False(FileIO.CopyAllFilesInDirToDir(dir, copyDir, false));
+            }
 
             int[] ints = null;
             Assert.True(StringFuncs.ReadCommaSeperatedIntsFromString("4, 5,6", 3, ref ints));
@@ -73,6 +80,11 @@ namespace NorbeRoTests
             Assert.Equal("name Ann; num 42;", filled);
             List<string> readBack = null;
             TAG_fileReader_legacyVersion.ReadFileString("%NAME%Ann;%NUM%42;", ref tags, ref readBack, ';');
+            Assert.Equal(data, readBack);
+            List<string> oneCharTags = new List<string> { "#", "%NUM%" };
+            string oneCharTemplate = "a #; b %NUM%;";
+            Assert.Equal("a Ann; b 42;", TAG_fileWriter_legacyVersion.FillTemplateTags(ref oneCharTemplate, ref oneCharTags, ref data));
+            TAG_fileReader_legacyVersion.ReadFileString("#Ann;%NUM%42;", ref oneCharTags, ref readBack, ';');
             Assert.Equal(data, readBack);
 
             string dir = LoggingTests.NewDir() + "\\";

@@ -10,13 +10,14 @@ namespace NorbeRo
   public class FileIO
   {
     /// <summary>
-    /// The bool result is dropped here, so a failed read comes back as the text "error".
+    /// A failed read comes back as "", never as the text "error".
     /// </summary>
     public static string GetFileContentsAsString(string pathAndFile)
     {
       string fileStr;
 
-      GetFileContents_asString(pathAndFile, out fileStr);
+      if (GetFileContents_asString(pathAndFile, out fileStr) == false)
+        return "";
 
       return fileStr;
     }
@@ -545,8 +546,8 @@ namespace NorbeRo
 
 
     /// <summary>
-    /// Existing target files are overwritten. The first failed copy returns false and leaves
-    /// earlier copies in place.
+    /// Existing target files are overwritten. The first failed copy, in this folder or a subfolder,
+    /// returns false and leaves earlier copies in place.
     /// </summary>
     public static bool CopyAllFilesInDirToDir(string pathFrom, string pathTo, bool filesOnly)
     {
@@ -578,9 +579,8 @@ namespace NorbeRo
         if (!Directory.Exists(copy_pathTo))
           Directory.CreateDirectory(copy_pathTo);
 
-        // The result of the recursive call is not checked. Only the file copies at this level
-        // decide the return value.
-        CopyAllFilesInDirToDir(copy_pathFrom, copy_pathTo, filesOnly);
+        if (CopyAllFilesInDirToDir(copy_pathFrom, copy_pathTo, filesOnly) == false)
+          return false;
       }
 
       return true;

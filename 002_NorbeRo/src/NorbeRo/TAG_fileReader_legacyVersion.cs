@@ -42,7 +42,8 @@ namespace NorbeRo
                      // The last tag whose first char matches wins, since the loop doesn't break.
                      if (readChar == tagStrings[q][0])
                      {
-                        tagReadState = 1;
+                        // A one-char tag is already complete, so its data starts next.
+                        tagReadState = (tagStrings[q].Length == 1) ? 2 : 1;
                         foundTagNum = q;
                         tchPNum = 1;
                      }

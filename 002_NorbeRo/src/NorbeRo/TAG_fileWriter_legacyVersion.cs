@@ -51,6 +51,11 @@ namespace NorbeRo
                   {
                      retFile += readChar;
                   }
+                  else if (tagStrings[foundTagNum].Length == 1)   // one-char tag - insert contents now
+                  {
+                     retFile += dataStrings[foundTagNum];
+                     tagState = 0;
+                  }
                   break;
                // found possible tag, checking...                
 
