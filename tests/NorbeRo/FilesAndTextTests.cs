@@ -24,6 +24,8 @@ namespace NorbeRoTests
             Assert.Equal(2, rtfs[0].m_fileSize);
             Assert.Equal("abc", FileIO.GetFileContentsAsString(dir + "\\a.txt"));
             Assert.Equal("", FileIO.GetFileContentsAsString(dir + "\\missing.txt"));
+            Assert.False(FileIO.DoesStringContain_invalidFileNameOrFilePathChars(dir + "\\a.txt"));
+            Assert.True(FileIO.DoesStringContain_invalidFileNameOrFilePathChars("a,b.txt"));
             string copyDir = LoggingTests.NewDir();
             FileIO.WriteStringToFile(copyDir + "\\sub\\b.rtf", "old");
             using (new FileStream(copyDir + "\\sub\\b.rtf", FileMode.Open, FileAccess.Read, FileShare.None))    // a subfolder's file in use

@@ -610,6 +610,9 @@ namespace NorbeRo
     {
       string invalidChars = new string(System.IO.Path.GetInvalidFileNameChars()) + new string(System.IO.Path.GetInvalidPathChars());
 
+      // The text may be a path, so its folder and drive separators are not invalid.
+      invalidChars = invalidChars.Replace(Path.DirectorySeparatorChar.ToString(), "").Replace(Path.AltDirectorySeparatorChar.ToString(), "").Replace(Path.VolumeSeparatorChar.ToString(), "");
+
       // Commas are rejected too, on top of the platform's invalid name and path characters. Those
       // sets differ by OS.
       invalidChars += ",";

@@ -476,11 +476,10 @@ namespace NorbeRo
          if (ch == '-') // '-' is first char in string
          {
             isNeg = true;
-            // val is negated even when parsing failed, so after a false return val may be changed.
             retVal = C_CODE__GetIntFromPositiveString( str.Substring( 1 ), ref val );
          }
          else { retVal = C_CODE__GetIntFromPositiveString( str, ref val ); }
-         if (isNeg) val = -val;
+         if (isNeg && retVal) val = -val;    // a failed parse leaves val as it was
 
          return retVal;
       }

@@ -86,8 +86,9 @@ namespace NorbeRo
                   }
                   else
                   {
-                     // gibberish found!
+                     // gibberish found! The char is read again in state 0, since it may start a tag.
                      tagReadState = 0;
+                     ch--;
                   }
 
                   break;

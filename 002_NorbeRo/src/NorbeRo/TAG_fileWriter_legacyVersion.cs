@@ -96,8 +96,8 @@ namespace NorbeRo
                   }
                   else    // not tag...
                   {
-                     // On a false match the chars read so far are copied back, but the current
-                     // char is not checked as the start of a new tag.
+                     // On a false match the chars read so far are copied back, and the current
+                     // char is read again in state 0, since it may start a new tag.
                      tagState = 0;
                      // copy over prev tag chars that were part of a false tag
                      for (int i = 0; i < tagCharNum; i++)
@@ -105,7 +105,7 @@ namespace NorbeRo
                         retFile += (tagStrings[foundTagNum][i]);
                      }
 
-                     retFile += readChar;
+                     ch--;
                   }
                   break;
 
@@ -114,7 +114,10 @@ namespace NorbeRo
             }     // end switch
          }
 
-         // A template ending partway through a tag drops those tag chars from the output.
+         // A template ending partway through a tag keeps those chars as plain text.
+         if (tagState == 1)
+            retFile += tagStrings[foundTagNum].Substring( 0, tagCharNum );
+
          return retFile;
       }
    }
