@@ -10,13 +10,14 @@ namespace NorbeRo
   public class FileIO
   {
     /// <summary>
-    /// The bool result is dropped here, so a failed read comes back as the text "error".
+    /// A failed read comes back as "", never as the text "error".
     /// </summary>
     public static string GetFileContentsAsString(string pathAndFile)
     {
       string fileStr;
 
-      GetFileContents_asString(pathAndFile, out fileStr);
+      if (GetFileContents_asString(pathAndFile, out fileStr) == false)
+        return "";
 
       return fileStr;
     }
@@ -545,8 +546,8 @@ namespace NorbeRo
 
 
     /// <summary>
-    /// Existing target files are overwritten. The first failed copy returns false and leaves
-    /// earlier copies in place.
+    /// Existing target files are overwritten. The first failed copy, in this folder or a subfolder,
+    /// returns false and leaves earlier copies in place.
     /// </summary>
     public static bool CopyAllFilesInDirToDir(string pathFrom, string pathTo, bool filesOnly)
     {
@@ -578,9 +579,8 @@ namespace NorbeRo
         if (!Directory.Exists(copy_pathTo))
           Directory.CreateDirectory(copy_pathTo);
 
-        // The result of the recursive call is not checked. Only the file copies at this level
-        // decide the return value.
-        CopyAllFilesInDirToDir(copy_pathFrom, copy_pathTo, filesOnly);
+        if (CopyAllFilesInDirToDir(copy_pathFrom, copy_pathTo, filesOnly) == false)
+          return false;
       }
 
       return true;
@@ -609,6 +609,9 @@ namespace NorbeRo
     public static bool DoesStringContain_invalidFileNameOrFilePathChars(string inStr)
     {
       string invalidChars = new string(System.IO.Path.GetInvalidFileNameChars()) + new string(System.IO.Path.GetInvalidPathChars());
+
+      // The text may be a path, so its folder and drive separators are not invalid.
+      invalidChars = invalidChars.Replace(Path.DirectorySeparatorChar.ToString(), "").Replace(Path.AltDirectorySeparatorChar.ToString(), "").Replace(Path.VolumeSeparatorChar.ToString(), "");
 
       // Commas are rejected too, on top of the platform's invalid name and path characters. Those
       // sets differ by OS.

@@ -42,7 +42,8 @@ namespace NorbeRo
                      // The last tag whose first char matches wins, since the loop doesn't break.
                      if (readChar == tagStrings[q][0])
                      {
-                        tagReadState = 1;
+                        // A one-char tag is already complete, so its data starts next.
+                        tagReadState = (tagStrings[q].Length == 1) ? 2 : 1;
                         foundTagNum = q;
                         tchPNum = 1;
                      }
@@ -85,8 +86,9 @@ namespace NorbeRo
                   }
                   else
                   {
-                     // gibberish found!
+                     // gibberish found! The char is read again in state 0, since it may start a tag.
                      tagReadState = 0;
+                     ch--;
                   }
 
                   break;
