@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
 using LordeZo;
 using NorbeRo;
 using Xunit;
@@ -78,11 +80,38 @@ namespace NorbeRoTests
             Assert.Equal(2, n);
             Assert.Equal(new[] { 2.5, 3.5 }, new[] { y[0], y[1] });
             Assert.Equal(-0.5, x[0], 6);
+            Assert.True(history.GetVarMostRecentData("temp", ref x, ref y, TimeSpan.FromHours(1), now.AddHours(-2.5), 10, ref n, false, SingleVarHistory.TIME_DATA_TYPE_hours));
+            Assert.Equal(1.5, y[0]);                            // the window ends at the graph's end, not now
 
             history.OccasionallyDeleteOldData(TimeSpan.FromHours(1));
             int count;
             Assert.True(history.GetTotalReadingsStored_forMatchingVar("temp", out count));
             Assert.Equal(2, count);
+        }
+
+        // A thread inside a locked section still keeps out an adder after clearing or pruning.
+        static void AssertAddWaitsForTheLock(object owner, string lockField, Action clear, Action add)
+        {
+            object locked = owner.GetType().GetField(lockField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            Thread adder = new Thread(() => add());
+            lock (locked)
+            {
+                clear();
+                adder.Start();
+                Assert.False(adder.Join(300));
+            }
+            Assert.True(adder.Join(5000));
+        }
+
+        [Fact]
+        public void VarHistory_clearingAndPruning_keepTheLock()
+        {
+            AllVarHistory history = new AllVarHistory();
+            AssertAddWaitsForTheLock(history, "m_allVarHistory", history.ClearAllVarHistory, () => history.StoreVariable("temp", 1, DateTime.Now));
+            SingleVarHistory single = new SingleVarHistory("temp");
+            AssertAddWaitsForTheLock(single, "m_varHistList", single.DeleteAllData, () => single.AddReading(1, DateTime.Now));
+            AssertAddWaitsForTheLock(single, "m_varHistList", () => single.DeleteOldStoredData(TimeSpan.FromHours(1)), () => single.AddReading(2, DateTime.Now));
+            Assert.Equal(2, single.GetTotalNumReadings());
         }
     }
 }

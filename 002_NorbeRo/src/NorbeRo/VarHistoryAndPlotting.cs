@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace NorbeRo
 {
     /// <summary>
-    /// All access to the list locks m_allVarHistory. Clearing replaces the object that is used as
-    /// the lock, so code already waiting may hold the old lock.
+    /// All access to the list locks m_allVarHistory. Clearing empties that same list, so the lock
+    /// object never changes.
     /// </summary>
     public class AllVarHistory {
         List<SingleVarHistory> m_allVarHistory = new List<SingleVarHistory>();
@@ -32,7 +32,7 @@ namespace NorbeRo
     
         public void ClearAllVarHistory() {
             lock( m_allVarHistory ) {
-                m_allVarHistory = new List<SingleVarHistory>();
+                m_allVarHistory.Clear();
             }
         }
 
@@ -433,9 +433,9 @@ namespace NorbeRo
 
 					    // Get varReading
 					    VarReading varReading = m_varHistList[i];
-					    // This branch measures age from now, not from graphEndTime, and scans the
-					    // whole list oldest first.
-					    if( DateTime.Now - varReading.m_dateTime <= dataAgeThreshold ) {	// if still on-graph
+					    // This branch measures age from graphEndTime, like the one above, and scans
+					    // the whole list oldest first.
+					    if( graphEndTime - varReading.m_dateTime <= dataAgeThreshold ) {	// if still on-graph
 						    KeepThisReadingForCaller( varReading, ref XreadingsArr, ref YreadingsArr, ref numReturnedDataPoints, timeDataType, graphEndTime );
 					    }
 
@@ -478,19 +478,20 @@ namespace NorbeRo
                 for( int i = 0; i<m_varHistList.Count; i++) {
                     VarReading varReading = m_varHistList[i];
                     // Keeps readings no older than now minus the timespan. Survivors are copied
-                    // into a fresh list, which replaces the old one.
+                    // into a fresh list, which then refills the old one (the lock object stays).
                     if( varReading.m_dateTime >= DateTime.Now - oldestGraphTimespan ) {
                         VarReading newVarReading = new VarReading( varReading );
                         newHistList.Add( newVarReading );
                     }
                 }
-                m_varHistList = newHistList;
+                m_varHistList.Clear();
+                m_varHistList.AddRange( newHistList );
             }
         }
 
         public void DeleteAllData() {
             lock( m_varHistList ) {
-                m_varHistList = new List<VarReading>();
+                m_varHistList.Clear();
             }
         }
     }
