@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using NorbeRo;
 using Xunit;
@@ -42,6 +43,10 @@ namespace NorbeRoTests
                 Assert.True(ftp.CreateFTPdirectory(site, "{draft}"));    // a brace in the text is not a format item
                 Assert.True(ftp.upload(site, "report.txt", "hello"));
                 Assert.Equal("hello", File.ReadAllText(Path.Combine(served, "up", "report.txt")));
+                Assert.True(ftp.DoesFtpDirectoryExist("ftp://user:pass@127.0.0.1:" + port + "/up/"));
+                Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                    c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);    // the check has closed its connection
+                Assert.False(ftp.upload(new FtpSiteDetails(site.m_FTP_URL, site.m_websiteURL, "missing", "user", "pass"), "report.txt", "hello"));
                 Assert.Equal("ftp://127.0.0.1:" + port + "/up/report.txt", site.Get_FTP_URL_combinedPathAndFileName("report.txt"));
                 Assert.Equal("http://127.0.0.1/up/report.txt", site.Get_websiteHttp_URL_combinedPathAndFileName("report.txt"));
                 Assert.Equal("Creating FTP folder: ftp://127.0.0.1:" + port + "/up", logger.m_screenMessageList.m_messageList[1].m_message);

@@ -59,9 +59,10 @@ namespace NorbeRo
         FtpWebRequest ftpRequest = (FtpWebRequest)WebRequest.Create(dirPath);
         ftpRequest.Method = "NLST";
 
-        FtpWebResponse response = (FtpWebResponse)ftpRequest.GetResponse();
-
-        return true;
+        using (FtpWebResponse response = (FtpWebResponse)ftpRequest.GetResponse())
+        {
+          return true;
+        }
       }
       catch (System.Exception)
       {
@@ -108,7 +109,7 @@ namespace NorbeRo
 
     /// <summary>
     /// The data is first written to TMP under the current directory, and that file is left behind.
-    /// A failed upload is only logged and still returns true. False means the local write failed.
+    /// False means the local write or the upload failed; an upload failure is logged.
     /// </summary>
     public bool CreateFTPfileOnServer(FtpSiteDetails ftpSite, string fileName, string dataString)
     {
@@ -141,6 +142,7 @@ namespace NorbeRo
           WriteToLogFile(TextColour.red, "exception in client.UploadFile:  " + e);
           WriteToLogFile(TextColour.red, "FTP site: " + ftpSite.m_FTP_URL);
           WriteToLogFile(TextColour.red, "Filename: " + fileName);
+          return false;
         }
 
         return true;
