@@ -56,6 +56,10 @@ namespace NorbeRoTests
                 SingleDayDelivery loaded = new SingleDayDelivery();
                 loaded.LoadDeliveries();
                 Assert.Equal(saved, loaded.WriteSingleDayDeliveries_toXMLstring());
+
+                List<SingleTAG> tags;
+                TAGreader.ReadAllTopLevelTAGS_fromString("note <> <A>x</A>", out tags);    // an empty pair is no tag
+                Assert.Equal("x", Assert.Single(tags).m_TAGcontents);
             }
             finally
             {

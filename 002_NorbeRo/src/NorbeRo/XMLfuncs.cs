@@ -101,8 +101,8 @@ namespace NorbeRo
                 if( nextChar == '>' ) {
 				    int TAG_centreContentsLength = GetTAG_centreContentsTextLength( TAGname );
 
-					// TAGname always holds at least "<>" at this point, so this check never fails.
-					if( TAGname.Length > 0 ) {
+					// An empty pair such as "<>" or "</>" is not a tag.
+					if( TAG_centreContentsLength > 0 ) {
 					    startingEndingType = GetTagStartingEndingType( TAGname );
 
 						return true;
