@@ -605,7 +605,8 @@ namespace NorbeRo
 
                         // Each call reads one datagram. Available is checked again afterwards for
                         // any further datagrams.
-                        m_socket.ReceiveFrom(dataBuff, 0, bytesAvailable, SocketFlags.None, ref ep);
+                        int bytesReceived = m_socket.ReceiveFrom(dataBuff, 0, bytesAvailable, SocketFlags.None, ref ep);
+                        Array.Resize(ref dataBuff, bytesReceived);
 
                         RECEIVED_SOCKETMESS newMess = new RECEIVED_SOCKETMESS();
 
