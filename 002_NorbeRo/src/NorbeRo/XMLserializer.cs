@@ -7,15 +7,16 @@ namespace NorbeRo
     public class XMLserializer {
 
         /// <summary>
-        /// Returns false on any failure. If serialization throws, the writer is not closed and the
-        /// file may be left open or partly written.
+        /// Returns false on any failure. If serialization throws, the writer is still closed, but the
+        /// file may be left partly written.
         /// </summary>
         public static bool SerializeObject_toXMLfile( object theObject, string pathAndFile ) {
             try {
-                StreamWriter writer = new StreamWriter( pathAndFile );
-                XmlSerializer serializer = new XmlSerializer( theObject.GetType() );
-                serializer.Serialize( writer, theObject );
-                writer.Close();
+                using( StreamWriter writer = new StreamWriter( pathAndFile ) ) {
+                    XmlSerializer serializer = new XmlSerializer( theObject.GetType() );
+                    serializer.Serialize( writer, theObject );
+                    writer.Close();
+                }
                 return true;
             } catch( System.Exception e ) {
                 e.ToString();
