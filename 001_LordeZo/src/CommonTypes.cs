@@ -14,27 +14,34 @@ namespace LordeZo
 
 	public delegate int HookProc(int code, IntPtr wParam, IntPtr lParam);
 
-	[StructLayout(LayoutKind.Explicit, Size = 28)]
+	/// <summary>
+	/// The native INPUT with its union read as the keyboard member. Laid out in sequence, ki starts
+	/// at 4 in a 32-bit process and at 8 in a 64-bit one; the union takes the size of its largest
+	/// member, MOUSEINPUT, 8 bytes more than KEYBDINPUT, so the record is 28 or 40 bytes.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
 	public struct INPUT
 	{
-		[FieldOffset(0)]
 		public uint type;
 
-		[FieldOffset(4)]
 		public KEYBDINPUT ki;
+
+		private uint mouseInputRest1;
+		private uint mouseInputRest2;
 	}
 
 	/// <summary>
 	/// The same native record as INPUT, as the element of SendInput's array form.
 	/// </summary>
-	[StructLayout(LayoutKind.Explicit, Size = 28)]
+	[StructLayout(LayoutKind.Sequential)]
 	public struct InputKeys
 	{
-		[FieldOffset(0)]
 		public uint type;
 
-		[FieldOffset(4)]
 		public KEYBDINPUT ki;
+
+		private uint mouseInputRest1;
+		private uint mouseInputRest2;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -44,7 +51,7 @@ namespace LordeZo
 		public ushort wScan;
 		public uint dwFlags;
 		public uint time;
-		public uint dwExtraInfo;
+		public nuint dwExtraInfo;
 	}
 
 	/// <summary>

@@ -22,7 +22,7 @@ namespace LordeZo
         public const UInt32 KEYEVENTF_KEYUP = 0x0002;
 
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "keybd_event")]
         public static extern bool Keybd_Event(int dwKey, byte bScan, int dwFlags, int dwExtraInfo);
 
         [DllImport("user32.dll", SetLastError = true)]

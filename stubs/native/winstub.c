@@ -2,8 +2,8 @@
  * Stand-in for the Windows DLLs that LordeZo and NorbeRo import (user32, shell32, shfolder,
  * winmm), built with gcc for this machine and mapped by <dllmap> in LordeZo.dll.config and
  * NorbeRo.dll.config. It answers as a desktop with no other windows would: no window is
- * found, messages go nowhere, there is no shell to refresh. Key events (SendInput, and
- * WM_KEYDOWN/WM_KEYUP sent by SendMessage) are written as lines "down|up <virtual-key code>"
+ * found, messages go nowhere, there is no shell to refresh. Key events (SendInput, keybd_event,
+ * and WM_KEYDOWN/WM_KEYUP sent by SendMessage) are written as lines "down|up <virtual-key code>"
  * (with " window <handle>" for a message) to the file named by WINSTUB_KEYLOG, if set.
  */
 #include <stdint.h>
@@ -51,17 +51,27 @@ int UnhookWindowsHookEx(HANDLE hook) { return 0; }
 int CallNextHookEx(HANDLE hook, int code, intptr_t wParam, intptr_t lParam) { return 0; }
 
 /* ---- user32: keyboard ---- */
-/* INPUT: type (1 = keyboard) at 0, then KEYBDINPUT: wVk at 4, dwFlags at 8 (2 = KEYEVENTF_KEYUP) */
-uint32_t SendInput(uint32_t count, void *inputs, int size)
+/* The Windows records, laid out as the C compiler does for this process (28 bytes in 32 bits, 40 in 64) */
+typedef struct { uint16_t wVk, wScan; uint32_t dwFlags, time; uintptr_t dwExtraInfo; } KEYBDINPUT;
+typedef struct { int32_t dx, dy; uint32_t mouseData, dwFlags, time; uintptr_t dwExtraInfo; } MOUSEINPUT;
+typedef struct { uint32_t type; union { MOUSEINPUT mi; KEYBDINPUT ki; } u; } INPUT;
+
+/* As on Windows, a size other than sizeof(INPUT) sends nothing and returns 0. Type 1 is keyboard,
+   dwFlags bit 2 KEYEVENTF_KEYUP. */
+uint32_t SendInput(uint32_t count, const INPUT *inputs, int size)
 {
+	if (size != (int)sizeof(INPUT))
+		return 0;
 	for (uint32_t i = 0; i < count; i++) {
-		const char *input = (const char *)inputs + (size_t)i * size;
-		if (*(const uint32_t *)input == 1)
-			LogKey((*(const uint32_t *)(input + 8) & 2) != 0, *(const uint16_t *)(input + 4), 0, 0);
+		if (inputs[i].type == 1)
+			LogKey((inputs[i].u.ki.dwFlags & 2) != 0, inputs[i].u.ki.wVk, 0, 0);
 	}
 	return count;
 }
-int Keybd_Event(int key, uint8_t scan, int flags, int extraInfo) { return 0; }
+void keybd_event(uint8_t key, uint8_t scan, uint32_t flags, uintptr_t extraInfo)
+{
+	LogKey((flags & 2) != 0, key, 0, 0);
+}
 
 /* ---- shell32 ---- */
 int SHChangeNotify(int eventId, int flags, HANDLE item1, HANDLE item2) { return 0; }

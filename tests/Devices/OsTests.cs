@@ -97,8 +97,13 @@ namespace Tests.Devices
 				KeyboardModel.m_bSendToSpecificWindow = false;
 				KeyboardModel.m_handleToDestWindow = IntPtr.Zero;
 			}
+			// The array form of SendInput, and keybd_event.
+			var keys = new[] { new InputKeys { type = 1, ki = new KEYBDINPUT { wVk = 88 } } };
+			Assert.Equal(1u, NativeWin32.SendInput(1, keys, System.Runtime.InteropServices.Marshal.SizeOf(typeof(InputKeys))));
+			NativeWin32.Keybd_Event(66, 0, 0, 0);
+			NativeWin32.Keybd_Event(66, 0, (int)NativeWin32.KEYEVENTF_KEYUP, 0);
 			Assert.Equal(new[] { "down 160", "up 160", "down 65", "up 65", "down 17", "down 67", "up 67", "up 17",
-				"down 13 window 4660", "up 13 window 4660" }, File.ReadAllLines(log));
+				"down 13 window 4660", "up 13 window 4660", "down 88", "down 66", "up 66" }, File.ReadAllLines(log));
 		}
 
 		[Fact]
