@@ -59,7 +59,7 @@ namespace LordeZo
         //it is the first window in the Z order.
 
         [DllImport("user32.dll")]
-        public static extern long GetWindowRect(int hWnd, ref Rectangle lpRect);
+        public static extern long GetWindowRect(int hWnd, ref RECT lpRect);
 
         [DllImport("user32.dll")]
         public static extern bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height, bool bRepaint);
@@ -173,14 +173,14 @@ namespace LordeZo
             if (pModule != null && pModule.ModuleName.Equals("explorer.exe", StringComparison.InvariantCultureIgnoreCase))
                 return false;
 
-            // cbSize is left at zero here, and the check below requires it to still be zero after
-            // the call.
+            // cbSize must hold the struct's size before the call, and still hold it after.
             WINDOWINFO winInfo = new WINDOWINFO();
+            winInfo.cbSize = (UInt32)Marshal.SizeOf(winInfo);
 
             return (GetWindowInfo(hWnd, ref winInfo) &&
                     SystemInformation.PrimaryMonitorSize.Equals(winInfo.rcWindow.Size) &&
                                     winInfo.rcWindow.Equals(winInfo.rcClient) &&
-                                    winInfo.cbSize.Equals((UInt32)0) &&
+                                    winInfo.cbSize.Equals((UInt32)Marshal.SizeOf(winInfo)) &&
                                     winInfo.cxWindowBorders.Equals((UInt32)0) &&
                                     winInfo.cyWindowBorders.Equals((UInt32)0));
 
@@ -241,6 +241,7 @@ namespace LordeZo
         public static Rectangle GetWindowRectangle(IntPtr handle)
         {
             WINDOWINFO                  info    =   new WINDOWINFO();
+            info.cbSize                         =   (UInt32)Marshal.SizeOf(info);
             
             GetWindowInfo(handle, ref info);
             
