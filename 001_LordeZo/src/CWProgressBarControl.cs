@@ -11,7 +11,7 @@ namespace LordeZo
     /// </summary>
     public class CWProgressBarControl : ProgressBar
     {
-        public bool m_bTwoTone = false;  // you can show -100 to +100 values
+        public bool m_bTwoTone = false;  // the fill colour on top and half as bright below
         public Color m_foreColor = Color.Green;
         public Color m_backColor = Color.Gray;
 
@@ -28,7 +28,9 @@ namespace LordeZo
             Rectangle rect = this.ClientRectangle;
             Colour colH = Colour.ColorToColour(this.m_foreColor);
             Colour colL = Colour.ColorToColour(this.m_backColor);
-            CWProgressBar.DrawAprogressBar(e.Graphics, rect, this.Value, colH, colL, false);
+            // The value is drawn as its percentage of the Minimum..Maximum range.
+            double percentage = 100.0 * (this.Value - this.Minimum) / System.Math.Max(1, this.Maximum - this.Minimum);
+            CWProgressBar.DrawAprogressBar(e.Graphics, rect, percentage, colH, colL, this.m_bTwoTone);
         }
     }
 }

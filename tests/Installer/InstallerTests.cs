@@ -221,6 +221,18 @@ namespace Tests.InstallerJobs
 					.Invoke(bar, new object[] { new PaintEventArgs(g, clip) });
 				Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(60, 10).ToArgb());
 			}
+
+			// 500 of 1000 is half, and the two-tone bar is half as bright below.
+			var twoTone = new CWProgressBarControl { Size = new Size(100, 20), Maximum = 1000, Value = 500, m_bTwoTone = true, m_foreColor = Color.Red, m_backColor = Color.Blue };
+			using (var bmp = new Bitmap(100, 20))
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				typeof(CWProgressBarControl).GetMethod("OnPaint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.Invoke(twoTone, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, 100, 20)) });
+				Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(40, 5).ToArgb());
+				Assert.Equal(Color.FromArgb(127, 0, 0).ToArgb(), bmp.GetPixel(40, 15).ToArgb());
+				Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(60, 5).ToArgb());
+			}
 		}
 	}
 }
