@@ -6,6 +6,9 @@ namespace LordeZo
 {
     public class PrinterHelper
     {
+        // Holds the printer chosen by SelectPrinter; it starts with the system default printer.
+        static System.Drawing.Printing.PrintDocument m_printDocument = new System.Drawing.Printing.PrintDocument();
+
         /// <summary>
         /// Opens the Printer's Properties [Dialog Window], and applies the
         /// values that were set by the user to the given printer settings.
@@ -77,18 +80,14 @@ namespace LordeZo
         // Select the given (installed) printer for use
         public static void SelectPrinter(string printerName)
         {
-            System.Drawing.Printing.PrintDocument prtDoc = new System.Drawing.Printing.PrintDocument();
-            // The setting belongs only to this local PrintDocument, which is discarded. Nothing
-            // lasts past this call.
-            prtDoc.PrinterSettings.PrinterName = printerName;
+            // The setting stays with the shared PrintDocument, which GetCurrentPrinter reads.
+            m_printDocument.PrinterSettings.PrinterName = printerName;
         }
         // Get the name of the currently set (installed) printer for use
         public static string GetCurrentPrinter()
         {
-            System.Drawing.Printing.PrintDocument prtDoc = new System.Drawing.Printing.PrintDocument();
-            // A new PrintDocument starts with the system default printer, so this returns the
-            // default.
-            return prtDoc.PrinterSettings.PrinterName;
+            // The printer chosen by SelectPrinter, or the system default if none was chosen.
+            return m_printDocument.PrinterSettings.PrinterName;
         }
         // Is the given printer online ?
         public static bool IsPrinterOnline(string printerName)

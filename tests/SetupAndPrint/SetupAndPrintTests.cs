@@ -284,6 +284,21 @@ namespace Tests.SetupAndPrint
 			PrinterHelper.FillComboBoxWithPrinterList_andSelectGivenPrinterName(combo, "notset");
 			Assert.Equal(count, combo.Items.Count);
 			Assert.Equal(-1, combo.SelectedIndex);
+
+			// A second printer, there only for this: once selected it is the current one.
+			Assert.True(Process.Start("lpadmin", "-p PDF_Second -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd").WaitForExit(30000));
+			try
+			{
+				Assert.Contains("PDF_Second", PrinterSettings.InstalledPrinters.Cast<string>());
+				PrinterHelper.SelectPrinter("PDF_Second");
+				Assert.Equal("PDF_Second", PrinterHelper.GetCurrentPrinter());
+				PrinterHelper.SelectPrinter("PDF");
+				Assert.Equal("PDF", PrinterHelper.GetCurrentPrinter());
+			}
+			finally
+			{
+				Process.Start("lpadmin", "-x PDF_Second").WaitForExit(30000);
+			}
 		}
 	}
 }
