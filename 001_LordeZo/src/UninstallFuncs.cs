@@ -87,9 +87,9 @@ namespace LordeZo
         /// </summary>
         public static bool GetAppInstalledPath_fromUninstallKeyEntry(string appRegistryUninstallFolder, out string installedFolder, bool bToWrite)
         {
-            // The parent is opened for writing even for a read, so without admin rights the open
-            // throws, and that happens outside the try.
-            using (RegistryKey parent = Registry.LocalMachine.OpenSubKey(REGISTRY_UNINSTALL_KEYS_PATH, true))
+            // The parent is opened for writing only when the key may have to be created, so a plain
+            // read needs no admin rights.
+            using (RegistryKey parent = Registry.LocalMachine.OpenSubKey(REGISTRY_UNINSTALL_KEYS_PATH, bToWrite))
             {
                 if (parent == null)
                 {

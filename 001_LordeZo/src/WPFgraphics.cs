@@ -98,6 +98,10 @@ namespace LordeZo
 			Color bgColor = (Color)ColorConverter.ConvertFromString("#003366");
 			theCanvas.Background = new SolidColorBrush(bgColor);
 
+			// Before layout, or when collapsed, the canvas has no pixels for a bitmap to cover.
+			if (wid == 0 || hei == 0)
+				return;
+
 			// All lines go into one visual rendered to a bitmap, so the canvas gets a single Image
 			// child rather than lineCount Path elements.
 			DrawingVisual visual = new DrawingVisual();
