@@ -124,7 +124,8 @@ namespace LordeZo
         {
             // Stop redrawing:
             SendMessage(richTextBox.Handle, WM_SETREDRAW, 0, IntPtr.Zero);
-            eventMask = SendMessage(richTextBox.Handle, EM_GETEVENTMASK,
+            // Stop sending of events; EM_SETEVENTMASK gives back the old mask for ReEnable.
+            eventMask = SendMessage(richTextBox.Handle, EM_SETEVENTMASK,
                                    0, IntPtr.Zero);
 
         }

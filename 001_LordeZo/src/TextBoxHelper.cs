@@ -187,8 +187,9 @@ namespace LordeZo
                     bChg = true;
                 }
                 if( bChg) {
-                    // Rewritten with one decimal place, so a max of 2.75 is shown as "2.8".
-                    textBox.Text = $"{val:0.0}";
+                    // Rewritten with at least one decimal place and as many more as the bound
+                    // has, so a max of 2.75 is shown as "2.75" and a max of 3 as "3.0".
+                    textBox.Text = $"{val:0.0##############}";
                 }
             }
             catch

@@ -61,8 +61,7 @@ namespace NorbeRo
                 if (control.InvokeRequired)
                 {
                     // Only the marshalling path raises this flag. It is cleared after Invoke
-                    // returns, but if Invoke throws, the catch below skips the reset and the flag
-                    // stays true.
+                    // returns, or in the catch below if Invoke throws.
                     m_bInvokeUnProgress = true;
 
                     control.Invoke(new SetControlPropertyThreadSafeDelegate(SetControlProperty),
@@ -79,6 +78,7 @@ namespace NorbeRo
             }
             catch (System.Exception)
             {
+                m_bInvokeUnProgress = false;
             }
         }
 
