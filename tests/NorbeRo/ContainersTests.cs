@@ -36,6 +36,13 @@ namespace NorbeRoTests
             CPtrList<string> ptrs = new CPtrList<string>();
             ptrs.AddTail("b"); ptrs.AddHead("a");
             Assert.Equal("b", ptrs.GetNth(1));
+            ptrs.AddTail("c");
+            LinkedListNode<string> pos = ptrs.GetHeadPosition();
+            ptrs.ReplaceElementAt(ref pos, "A");        // replace while walking, then step on
+            Assert.Equal(new[] { "A", "b", "c" }, new[] { ptrs.GetNext(ref pos), ptrs.GetNext(ref pos), ptrs.GetNext(ref pos) });
+            ushort[] packed = new ushort[2];
+            ArraysHelper.FillUShortArray_fromStringSingleByteAsciChars(packed, "ABC");
+            Assert.Equal("ABC", ArraysHelper.GetStringFrom_UshortArray(packed));
             Assert.True(ListHelper.AreStringListsTheSame(ListHelper.GetStringListCopy(new List<string> { "x", "y" }), new List<string> { "x", "y" }));
             Assert.Equal(new[] { -7, 300 }, ArraysHelper.GetIntArrayFromByteArray(ArraysHelper.GetByteArrayFromIntArray(new[] { -7, 300 })));
             Assert.Equal(0x1234, BITs_and_BYTEs.LOW_HIGH_bytePair_to_Uint16(BITs_and_BYTEs.Get_LO_orderByte(0x1234), BITs_and_BYTEs.Get_HI_orderByte(0x1234)));

@@ -176,7 +176,7 @@ namespace NorbeRo
 
 
 		public static string GetStringFrom_UshortArray( ushort[] ushortArr )
-		{ //reads low byte then high byte of each ushort, stops at the first null char
+		{ //reads high byte then low byte of each ushort (as FillUShortArray_fromStringSingleByteAsciChars packs them), stops at the first null char
 
 			string theStr = "";
 
@@ -184,18 +184,9 @@ namespace NorbeRo
 			{
 				ushort thisUdath = ushortArr[hwI];
 
-				// For example, the word 0x4142 yields "BA".
+				// For example, the word 0x4142 yields "AB".
 				char highByte = (char) ( ( thisUdath >> 8 ) & 0xFF );
 				char lowByte =  (char) ( ( thisUdath      ) & 0xFF );
-
-				if( lowByte == 0 )
-				{
-					break;
-				}
-				else
-				{
-					theStr += lowByte;
-				} //ascii
 
 				if( highByte == 0 )
 				{
@@ -204,6 +195,15 @@ namespace NorbeRo
 				else
 				{
 					theStr += highByte;
+				} //ascii
+
+				if( lowByte == 0 )
+				{
+					break;
+				}
+				else
+				{
+					theStr += lowByte;
 				}
 			} //for i
 

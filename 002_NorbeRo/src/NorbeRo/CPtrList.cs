@@ -149,13 +149,15 @@ namespace NorbeRo
         }
 
         /// <summary>
-        /// The new value is added after pos before pos is removed, so the order is kept. Any other
-        /// handle to the old node stops being valid.
+        /// The new value is added after pos before pos is removed, so the order is kept, and pos
+        /// is moved onto the new node so a walk can go on from it. Any other handle to the old
+        /// node stops being valid.
         /// </summary>
         public void ReplaceElementAt(ref LinkedListNode<T> pos, T t)
         {
-            m_PtrList.AddAfter(pos, t);
+            LinkedListNode<T> newPos = m_PtrList.AddAfter(pos, t);
             m_PtrList.Remove(pos);
+            pos = newPos;
         }
 
 
