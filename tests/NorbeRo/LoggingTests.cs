@@ -63,12 +63,13 @@ namespace NorbeRoTests
 
             logger.WriteLog(TextColour.orange, "second batch");
             WaitFor(file, "second batch");
+            logger.WriteLog(TextColour.black, "logged just before closing");
             logger.CloseDownLogger();
             Assert.Equal(Color.FromArgb(255, 165, 0).ToArgb(), ColourOf(file, "second batch").ToArgb());
             using (RichTextBox box = new RichTextBox())
             {
                 box.Rtf = File.ReadAllText(file);
-                Assert.Equal(new[] { "Started logger", "first batch", "second batch" }, box.Lines);
+                Assert.Equal(new[] { "Started logger", "first batch", "second batch", "logged just before closing" }, box.Lines);
             }
         }
 

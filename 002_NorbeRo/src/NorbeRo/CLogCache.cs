@@ -12,6 +12,8 @@ namespace NorbeRo
         protected Thread m_logWorkerThread;
 
         public List<LogLine> m_allLogs = new List<LogLine>();
+        // Guards m_allLogs. The worker swaps the list itself, so the list can't be what is locked.
+        protected readonly object m_allLogsLock = new object();
 
         protected int m_timeBetweenLogsMillisecs = 2000;  // 2 seconds by default. Set in SetTimeBetweenDumpingCachedLogs.
 
@@ -37,7 +39,7 @@ namespace NorbeRo
 
         public void AddLogToCache(string filePath, string logStr, TextColour colourCode )
         {
-            lock (m_allLogs)
+            lock (m_allLogsLock)
             {
                 m_allLogs.Add(new LogLine(filePath, logStr, colourCode));
             }
@@ -82,9 +84,13 @@ namespace NorbeRo
             // after one 50 ms check.
             m_bLogWorkerThreadRunning = true;
 
-            // loop here until asked to end.
-            while (m_bEndLogWorkerThreadNow == false)
+            // loop here until asked to end. The pass that starts after the end request still dumps,
+            // so lines cached before the request are written out.
+            bool bEndRequested = false;
+            while (bEndRequested == false)
             {
+                bEndRequested = m_bEndLogWorkerThreadNow;
+
                 // hold off looking to write any logs for a bit ... because we only want to dump every 2 seconds or so.
                 int ecounter = 0;
                 int msecSleepPerCheck = 100;
@@ -97,39 +103,35 @@ namespace NorbeRo
                     ecounter += msecSleepPerCheck;
                 }
 
-                // Once an end is requested, lines still in the cache are not written out.
-                if (m_bEndLogWorkerThreadNow == false)
+                // GRAB COPY AND DELETE ORIGINAL.. TO MINIMISE THREAD BLOCKING! //
+
+                // get a copy of original list, without blocking for long..
+                List<LogLine> localCopyOfcachedLogs = null;
+                // Only the reference swap is done under the lock, so callers of AddLogToCache
+                // are blocked briefly while file writing happens outside it.
+                lock (m_allLogsLock)
                 {
-                    // GRAB COPY AND DELETE ORIGINAL.. TO MINIMISE THREAD BLOCKING! //
+                    localCopyOfcachedLogs = m_allLogs;
+                    m_allLogs = new List<LogLine>();
+                }
 
-                    // get a copy of original list, without blocking for long..
-                    List<LogLine> localCopyOfcachedLogs = null;
-                    // Only the reference swap is done under the lock, so callers of AddLogToCache
-                    // are blocked briefly while file writing happens outside it.
-                    lock (m_allLogs)
-                    {
-                        localCopyOfcachedLogs = m_allLogs;
-                        m_allLogs = new List<LogLine>();
-                    }
+                // Allocate logs into a list of FileLogs, which manage building a block 
+                // of lines to write per file.
 
-                    // Allocate logs into a list of FileLogs, which manage building a block 
-                    // of lines to write per file.
+                List<FileLogs> filesLogList = new List<FileLogs>();
 
-                    List<FileLogs> filesLogList = new List<FileLogs>();
+                // offline from main thread, convert the cached log lines into file-lines ready to write out.
+                for (int i = 0; i < localCopyOfcachedLogs.Count; i++)
+                {
+                    LogLine logLineCopy = localCopyOfcachedLogs[i];
 
-                    // offline from main thread, convert the cached log lines into file-lines ready to write out.
-                    for (int i = 0; i < localCopyOfcachedLogs.Count; i++)
-                    {
-                        LogLine logLineCopy = localCopyOfcachedLogs[i];
+                    AllocateLogToFileList(filesLogList, ref logLineCopy);
+                }  // end of for (... each cached log, convert to block-of-lines per file..
 
-                        AllocateLogToFileList(filesLogList, ref logLineCopy);
-                    }  // end of for (... each cached log, convert to block-of-lines per file..
-
-                    // for each block of lines to write out.. do the dump.
-                    for (int i = 0; i < filesLogList.Count; i++)
-                    {
-                        filesLogList[i].WriteAllLinesToFile();
-                    }
+                // for each block of lines to write out.. do the dump.
+                for (int i = 0; i < filesLogList.Count; i++)
+                {
+                    filesLogList[i].WriteAllLinesToFile();
                 }
             }  // end of main while loop.
 
