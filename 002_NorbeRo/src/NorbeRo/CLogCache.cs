@@ -103,35 +103,39 @@ namespace NorbeRo
                     ecounter += msecSleepPerCheck;
                 }
 
-                // GRAB COPY AND DELETE ORIGINAL.. TO MINIMISE THREAD BLOCKING! //
-
-                // get a copy of original list, without blocking for long..
-                List<LogLine> localCopyOfcachedLogs = null;
-                // Only the reference swap is done under the lock, so callers of AddLogToCache
-                // are blocked briefly while file writing happens outside it.
-                lock (m_allLogsLock)
+                // Whatever is in the cache is written out, on the passes after an end request too.
+                if (m_allLogs.Count > 0)
                 {
-                    localCopyOfcachedLogs = m_allLogs;
-                    m_allLogs = new List<LogLine>();
-                }
+                    // GRAB COPY AND DELETE ORIGINAL.. TO MINIMISE THREAD BLOCKING! //
 
-                // Allocate logs into a list of FileLogs, which manage building a block 
-                // of lines to write per file.
+                    // get a copy of original list, without blocking for long..
+                    List<LogLine> localCopyOfcachedLogs = null;
+                    // Only the reference swap is done under the lock, so callers of AddLogToCache
+                    // are blocked briefly while file writing happens outside it.
+                    lock (m_allLogsLock)
+                    {
+                        localCopyOfcachedLogs = m_allLogs;
+                        m_allLogs = new List<LogLine>();
+                    }
 
-                List<FileLogs> filesLogList = new List<FileLogs>();
+                    // Allocate logs into a list of FileLogs, which manage building a block 
+                    // of lines to write per file.
 
-                // offline from main thread, convert the cached log lines into file-lines ready to write out.
-                for (int i = 0; i < localCopyOfcachedLogs.Count; i++)
-                {
-                    LogLine logLineCopy = localCopyOfcachedLogs[i];
+                    List<FileLogs> filesLogList = new List<FileLogs>();
 
-                    AllocateLogToFileList(filesLogList, ref logLineCopy);
-                }  // end of for (... each cached log, convert to block-of-lines per file..
+                    // offline from main thread, convert the cached log lines into file-lines ready to write out.
+                    for (int i = 0; i < localCopyOfcachedLogs.Count; i++)
+                    {
+                        LogLine logLineCopy = localCopyOfcachedLogs[i];
 
-                // for each block of lines to write out.. do the dump.
-                for (int i = 0; i < filesLogList.Count; i++)
-                {
-                    filesLogList[i].WriteAllLinesToFile();
+                        AllocateLogToFileList(filesLogList, ref logLineCopy);
+                    }  // end of for (... each cached log, convert to block-of-lines per file..
+
+                    // for each block of lines to write out.. do the dump.
+                    for (int i = 0; i < filesLogList.Count; i++)
+                    {
+                        filesLogList[i].WriteAllLinesToFile();
+                    }
                 }
             }  // end of main while loop.
 
