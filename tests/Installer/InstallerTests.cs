@@ -41,6 +41,19 @@ namespace Tests.InstallerJobs
 			return () => text;
 		}
 
+		/// <summary>Clicks through to the install into the given folder, and returns Next once it says Finish.</summary>
+		static Button InstallInto(InstallerMainForm form, string target)
+		{
+			Button next = Field<Button>(form, "buttonNext");
+			WaitFor(() => next.Enabled);
+			next.PerformClick();
+			Field<TextBox>(form, "textBoxInstallPath").Text = target;
+			next.PerformClick();
+			next.PerformClick();
+			WaitFor(() => next.Text == "Finish" && next.Enabled, 40);
+			return next;
+		}
+
 		[Fact]
 		public void WelcomeScreen_showsLogoAndVersion_NextAndBackMoveOneScreen()
 		{
@@ -113,13 +126,7 @@ namespace Tests.InstallerJobs
 			form.Show();
 			try
 			{
-				Button next = Field<Button>(form, "buttonNext");
-				WaitFor(() => next.Enabled);
-				next.PerformClick();
-				Field<TextBox>(form, "textBoxInstallPath").Text = target;
-				next.PerformClick();
-				next.PerformClick();
-				WaitFor(() => next.Text == "Finish" && next.Enabled, 40);
+				Button next = InstallInto(form, target);
 
 				Assert.Equal("B", File.ReadAllText(Path.Combine(target, "sub", "b.txt")));
 				Assert.True(File.Exists(Path.Combine(target, "a.txt")));
@@ -160,14 +167,8 @@ namespace Tests.InstallerJobs
 			form.Show();
 			try
 			{
-				Button next = Field<Button>(form, "buttonNext");
-				WaitFor(() => next.Enabled);
-				next.PerformClick();
-				Field<TextBox>(form, "textBoxInstallPath").Text = target;
-				next.PerformClick();
-				next.PerformClick();
-				WaitFor(() => next.Text == "Finish", 40);
-				WaitFor(() => Field<Label>(form, "label_lightGreyProgressMessage").Text == "Copying files failed");
+				InstallInto(form, target);
+				Assert.Equal("Copying files failed", Field<Label>(form, "label_lightGreyProgressMessage").Text);
 				Assert.False(Field<CheckBox>(form, "checkBox_launchAppOnExit").Visible);
 			}
 			finally { CloseQuietly(form); }
