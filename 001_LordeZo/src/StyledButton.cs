@@ -753,7 +753,7 @@ namespace LordeZo
 
         public InfoIcon()
         {
-            // These fields are set before InitInfoIcon, because InitButton copies
+            // These fields are set before InitInfoIcon, because InitInfoIcon copies
             // m_backgroundImage into BackgroundImage.
             m_backgroundImage = Properties.Resources.infoIcon;
             m_mouseOverImage = Properties.Resources.infoIconLighter;
